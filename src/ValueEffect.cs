@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ValueEffect : UpgradeEffect
+{
+	public float Value;
+	
+	public override string GetEffectString()
+	{
+		return Value.ToString();
+	}
+}
