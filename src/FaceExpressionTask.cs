@@ -18,7 +18,7 @@ public class FaceExpressionTask : Task
 	private float[] m_OriginalBlendStates;
 	private string m_Expression = string.Empty;
 
-    private AnimationCurve m_EaseCurve = Ease.GetEaseInOutCurve();
+    private AnimationCurve m_EaseCurve = EaseCurve.GetEaseInOutCurve();
 
 	public FaceExpressionTask()
 	{

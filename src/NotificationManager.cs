@@ -48,10 +48,7 @@ public class NotificationManager
         if (notification.UserInfo.Contains("scene"))
         {
             string sceneName = (string)notification.UserInfo["scene"];
-            // GetSceneByName only finds loaded scenes, so an unloaded scene yields an empty name
-            // here.
-            UnityEngine.SceneManagement.Scene scene = UnityEngine.SceneManagement.SceneManager.GetSceneByName(sceneName);
-            Game.Current.LoadScene(scene.name, true);
+            Game.Current.LoadScene(sceneName, true);
         }
     }
 

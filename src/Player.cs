@@ -383,7 +383,7 @@ public class Player
             quest.OnQuestTrigger(triggerType, progressAmount, filter);
         }
     }
-    public void QuestTrigger(QuestTrigger triggerType, int progressAmount, string filter)
+    public void QuestTrigger(QuestTrigger triggerType, int progressAmount = 1, string filter = "")
     {
         foreach(Quest quest in m_Data.ActiveQuests)
         {

@@ -23,7 +23,7 @@ public class TransformTask : Task
     private Quaternion  m_StartRotation;
     private float       m_Timer = 0;
 
-    private AnimationCurve m_EaseCurve = Ease.GetEaseInOutCurve();
+    private AnimationCurve m_EaseCurve = EaseCurve.GetEaseInOutCurve();
 
     private NavMeshAgent m_TargetNavMeshAgent;
     private bool m_OriginalNavMeshState = false;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class Ease
+public class EaseCurve
 {
     /// <summary>
     /// Builds a new curve on each call; the fraction is evaluated as given, without clamping here.

@@ -1,0 +1,10 @@
+// The store scene "Victoria", built as the Unity scene holds it.
+using UnityEngine;
+
+public static class StoreSceneBuilder
+{
+    public static void Build()
+    {
+        new GameObject("Main Camera", typeof(Camera), typeof(AudioListener), typeof(AudioSource));
+    }
+}

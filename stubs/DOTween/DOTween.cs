@@ -1,0 +1,82 @@
+// Stand-in for DOTween's DG.Tweening.DOTween: keeps the live tweens and advances them when the engine's frame loop calls ManualUpdate.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace DG.Tweening
+{
+    public static class DOTween
+    {
+        // Standalone tweens and sequences; a tween appended to a sequence leaves this list and runs inside it.
+        static readonly List<Tween> tweens = new List<Tween>();
+        // Safe mode (DOTween's default) catches an exception thrown by a tween's setter or callback instead of letting it out.
+        static bool useSafeMode = true;
+
+        // Nothing is pooled here, so recycleAllByDefault has nothing to do; the log level is DOTween's default.
+        public static void Init(bool recycleAllByDefault, bool useSafeMode, LogBehaviour logBehaviour)
+        {
+            DOTween.useSafeMode = useSafeMode;
+        }
+
+        public static Sequence Sequence()
+        {
+            return Register(new Sequence());
+        }
+
+        // Called by the engine's frame loop once a frame, after LateUpdate: moves every live tween on by the
+        // scaled frame time, or by the unscaled one after SetUpdate(true). Tweens created meanwhile start next frame.
+        public static void ManualUpdate(float deltaTime, float unscaledDeltaTime)
+        {
+            foreach (Tween t in tweens.ToArray())
+            {
+                if (!t.active) continue;
+                float dt = t.isIndependentUpdate ? unscaledDeltaTime : deltaTime;
+                if (dt <= 0) continue; // a paused clock does not move (nor start) a tween
+                if (t.elapsedDelay < t.delay)
+                {
+                    t.elapsedDelay += dt;
+                    if (t.elapsedDelay < t.delay) continue;
+                    dt = t.elapsedDelay - t.delay;
+                }
+                if (!t.Goto(t.position + dt) || t.position >= t.duration) Kill(t); // auto-kill on completion
+            }
+        }
+
+        internal static T Register<T>(T t) where T : Tween
+        {
+            tweens.Add(t);
+            return t;
+        }
+
+        internal static void Unregister(Tween t)
+        {
+            tweens.Remove(t);
+        }
+
+        internal static void Kill(Tween t)
+        {
+            t.Deactivate();
+            tweens.Remove(t);
+        }
+
+        // Runs a setter or callback; in safe mode an exception is logged and reported as a failure (false).
+        internal static bool Safe(Action action)
+        {
+            if (!useSafeMode)
+            {
+                action();
+                return true;
+            }
+            try
+            {
+                action();
+                return true;
+            }
+            catch (Exception e)
+            {
+                Debug.LogError("DOTween safe mode caught an error in a tween: " + e);
+                return false;
+            }
+        }
+    }
+}
