@@ -1,0 +1,57 @@
+// Starts the game in the host's scenes for a test, and collects what the game logs.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class TestGame
+{
+    public static readonly List<string> Errors = new List<string>();
+    public static readonly List<string> Logs = new List<string>();
+
+    /// <summary>A fresh save folder, the host's scenes, and the given scene loaded (the splash scene by default).</summary>
+    public static string Start(string scene = GameHost.FirstScene, string dataDir = null, bool development = false)
+    {
+        dataDir = dataDir ?? NewDataDir();
+        Errors.Clear();
+        Logs.Clear();
+        EngineHost.LogWriter = (kind, message) => (kind == "Log" ? Logs : Errors).Add(message);
+        GameHost.Setup(dataDir, development);
+        EngineHost.Start(scene);
+        return dataDir;
+    }
+
+    public static string NewDataDir()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "shop-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    public static void Wait(float seconds) { GameHost.Wait(seconds); }
+
+    /// <summary>Runs frames until the condition holds, failing after the given seconds.</summary>
+    public static void WaitUntil(Func<bool> condition, float seconds = 30)
+    {
+        for (float t = 0; !condition(); t += EngineHost.FrameStep)
+        {
+            if (t > seconds)
+                throw new TimeoutException("condition not met after " + seconds + " s; errors: " + string.Join(" | ", Errors));
+            EngineHost.Step();
+        }
+    }
+
+    public static GameObject Find(string path) { return GameHost.Find(path); }
+
+    public static void Tap(string path)
+    {
+        GameObject target = GameHost.Find(path);
+        Assert.True(target != null, "no active object at " + path);
+        GameHost.Tap(target);
+    }
+
+    public static void AssertNoErrors() { Assert.True(Errors.Count == 0, string.Join("\n", Errors)); }
+}
