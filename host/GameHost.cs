@@ -51,6 +51,7 @@ public static class GameHost
                 case "rub": Rub(Require(words[1]), Number(words, 2, 1)); break;
                 case "key": EngineHost.SetKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); Wait(0); break;
                 case "show": Console.Write(Show()); break;
+                case "time": Console.WriteLine(ServerTime()); break;
                 case "notifications": Console.Write(Notifications()); break;
                 case "open": NPBinding.NotificationService.OpenNotification(words[1]); Wait(0); break;
                 case "pause": EngineHost.Pause(true); break;
@@ -80,7 +81,7 @@ public static class GameHost
     }
 
     /// <summary>An active object by its path from a root ("InGameUICanvas(Clone)/StartShiftButton"), or the first
-    /// active object of that name anywhere.</summary>
+    /// active object of that name anywhere. "Name#2" in a path is the third active child of that name (0 counts first).</summary>
     public static GameObject Find(string path)
     {
         string[] parts = path.Split('/');
@@ -88,7 +89,7 @@ public static class GameHost
         {
             Transform current = root.name == parts[0] ? root.transform : null;
             for (int i = 1; current != null && i < parts.Length; i++)
-                current = Children(current).FirstOrDefault(c => c.gameObject.activeInHierarchy && c.name == parts[i]);
+                current = Child(current, parts[i]);
             if (current != null)
                 return current.gameObject;
         }
@@ -100,6 +101,13 @@ public static class GameHost
                     return found.gameObject;
             }
         return null;
+    }
+
+    static Transform Child(Transform parent, string part)
+    {
+        int hash = part.LastIndexOf('#'), index = 0;
+        if (hash > 0 && int.TryParse(part.Substring(hash + 1), out index)) part = part.Substring(0, hash);
+        return Children(parent).Where(c => c.gameObject.activeInHierarchy && c.name == part).ElementAtOrDefault(index);
     }
 
     static IEnumerable<Transform> Children(Transform parent)
@@ -135,13 +143,16 @@ public static class GameHost
         EngineHost.SetMouse(point, true);
         EngineHost.Step();
         bool collider = target.GetComponent<Collider>() != null;
-        ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+        // As Unity's EventSystem: the press goes to the first down handler up the chain, else to the click handler;
+        // the click follows only when the press went to the click handler.
+        GameObject pressed = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler) ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
         if (collider) EngineHost.SendMessage(target, "OnMouseDown");
         EngineHost.SetMouse(point, false);
         EngineHost.Step();
         if (target == null || !target.activeInHierarchy) return;
-        ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
-        ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
+        if (pressed != null) ExecuteEvents.Execute(pressed, data, ExecuteEvents.pointerUpHandler);
+        if (pressed != null && pressed == ExecuteEvents.GetEventHandler<IPointerClickHandler>(target))
+            ExecuteEvents.Execute(pressed, data, ExecuteEvents.pointerClickHandler);
         if (collider)
         {
             EngineHost.SendMessage(target, "OnMouseUp");
@@ -202,6 +213,14 @@ public static class GameHost
         text.AppendLine(indent + node.name + (label != null && label.enabled && !string.IsNullOrEmpty(label.text) ? " \"" + label.text + "\"" : ""));
         foreach (Transform child in Children(node).Where(c => c.gameObject.activeSelf))
             ShowTree(child, indent + "  ", text);
+    }
+
+    /// <summary>Whether Game has synced with the time server, and the game's Unix time against this machine's clock.</summary>
+    public static string ServerTime()
+    {
+        long game = Game.Current.GetUnixTime(), device = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+        return "[Host] time synced " + Game.Current.HasSyncedTime() + ", game time " + DateTimeOffset.FromUnixTimeMilliseconds(game).ToString("u")
+            + " (" + ((game - device) / 60000) + " min from this machine's clock)";
     }
 
     public static string Notifications()

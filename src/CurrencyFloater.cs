@@ -57,7 +57,7 @@ public class CurrencyFloater : MonoBehaviour
         m_DirectionVector = Vector3.Lerp( m_DirectionVector, m_TargetVector, m_LerpSpeed * Time.deltaTime );
 
         transform.Rotate( new Vector3( 0, RotationSpeed * Time.deltaTime, 0 ) );
-        transform.Translate( m_DirectionVector * Time.deltaTime );
+        transform.position += m_DirectionVector * Time.deltaTime;
         // Experience adds nothing here; the overview handles it in OnFloaterDone.
         if( Vector3.Distance( m_Target.transform.position, transform.position ) < m_AcceptDistance )
         {

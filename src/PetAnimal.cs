@@ -93,6 +93,7 @@ public class PetAnimal : Character {
 		{
 			LoveParticles.Play();
 		}
+		task.WorkDuration = WorkDuration;
 		return base.OnWorkStart(task);
 	}
 

@@ -1,4 +1,5 @@
-// The splash scene, built as the Unity scene holds it: a camera and the splash video with the intro animation.
+// The splash scene, built as the Unity scene holds it: a camera and the splash video (a three-second clip) with the
+// intro animation that SplashScene passes on for a new profile.
 using UnityEngine;
 using UnityEngine.Video;
 
@@ -6,11 +7,12 @@ public static class SplashSceneBuilder
 {
     public static void Build()
     {
-        var camera = new GameObject("Main Camera", typeof(Camera), typeof(AudioListener), typeof(AudioSource));
+        new GameObject("Main Camera", typeof(Camera), typeof(AudioListener), typeof(AudioSource));
         var splash = new GameObject("Splash", typeof(VideoPlayer), typeof(SplashScene));
+        VideoPlayer video = splash.GetComponent<VideoPlayer>();
+        video.clip = new VideoClip { name = "Splash", length = 3 };
         SplashScene script = splash.GetComponent<SplashScene>();
-        script.VideoSplash = splash.GetComponent<VideoPlayer>();
-        GameObject intro = Resources.Load<GameObject>("Animations/IntroAnimation");
-        script.IntroAnimation = intro != null ? intro.GetComponent<LevelAnimation>() : null;
+        script.VideoSplash = video;
+        script.IntroAnimation = Resources.Load<LevelAnimation>("Animations/IntroAnimation");
     }
 }

@@ -1,9 +1,43 @@
-// Part of the store scene "Victoria": the placements that shop editing fills.
+// Part of the store scene "Victoria": the placements that shop editing fills, with their spots, default items and
+// the items for sale (from Resources/ProductDatabase), and the floor whose texture a PlacementTexture changes.
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class StorePlacements
 {
-    public static void Build()
+    public static void Build(StoreScene store)
     {
+        var placements = new GameObject("Placements");
+
+        Placement shelf = Add(placements, "ShelfPlacement", "Shelves", new Vector3(-2, 0, 2), "Sneaker_Rack", "Hat_Stand");
+        shelf.PlacementSpots = new[] { Spot(new Vector3(0, 0, 0), "Basic_Shelf", null), Spot(new Vector3(1.5f, 0, 0), null, null) };
+
+        var floor = new GameObject("Floor", typeof(Renderer));
+        floor.transform.SetParent(placements.transform);
+        floor.GetComponent<Renderer>().material = new Material { name = "Floor" };
+        Placement floorPlacement = Add(placements, "FloorPlacement", "Floor", new Vector3(0, 0, 0), "Marble_Floor");
+        floorPlacement.PlacementSpots = new[] { Spot(Vector3.zero, "Basic_Floor", floor) };
+
+        Placement wall = Add(placements, "WallPlacement", "Wall", new Vector3(2, 2, 4), "Neon_Sign");
+        wall.PlacementSpots = new[] { Spot(Vector3.zero, null, null) };
+    }
+
+    static Placement Add(GameObject parent, string name, string title, Vector3 position, params string[] forSale)
+    {
+        var go = new GameObject(name, typeof(Placement));
+        go.transform.SetParent(parent.transform);
+        go.transform.position = position;
+        Placement placement = go.GetComponent<Placement>();
+        placement.PlacementName = title;
+        placement.PurchasableItems = new List<PlacementItem>();
+        foreach (string item in forSale)
+            placement.PurchasableItems.Add(PlacementItem.LoadFromDatabase(item));
+        placement.EditButtonIcon = placement.PurchasableItems[0].GetStoreProductIcon();
+        return placement;
+    }
+
+    static PlacementSpot Spot(Vector3 location, string item, GameObject connected)
+    {
+        return new PlacementSpot { Location = location, Item = item != null ? PlacementItem.LoadFromDatabase(item) : null, ConnectedObject = connected };
     }
 }

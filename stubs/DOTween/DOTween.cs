@@ -59,6 +59,12 @@ namespace DG.Tweening
             tweens.Remove(t);
         }
 
+        // The engine starting afresh (EngineHost.Start) drops every live tween, as a new run of the game has none.
+        internal static void Clear()
+        {
+            foreach (Tween t in tweens.ToArray()) Kill(t);
+        }
+
         // Runs a setter or callback; in safe mode an exception is logged and reported as a failure (false).
         internal static bool Safe(Action action)
         {

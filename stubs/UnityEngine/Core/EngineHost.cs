@@ -29,20 +29,21 @@ namespace UnityEngine
         // The builder creates the scene's objects; they get Awake/OnEnable once it returns, as a loaded scene does.
         public static void RegisterScene(string name, Action build) { SceneManager.s_Builders[name] = build; }
 
-        // Starts afresh: destroys everything still loaded (kept objects too), resets time and input, then loads the scene at once.
+        // Starts afresh: destroys everything still loaded (kept objects too), drops tweens, resets time and input, then loads the scene at once.
         public static void Start(string scene)
         {
             if (!SceneManager.s_Builders.ContainsKey(scene)) throw new ArgumentException("No builder registered for scene '" + scene + "'");
             foreach (GameObject root in GetRootObjects()) DestroyNow(root);
             s_DestroyQueue.Clear();
             Coroutines.Clear();
+            DG.Tweening.DOTween.Clear();
             SceneManager.Reset();
             Time.Reset();
             Input.Reset();
             SceneManager.LoadNow(scene, LoadSceneMode.Single);
         }
 
-        // One frame: Start of new components, Update, coroutines, LateUpdate, tweens, end-of-frame coroutines, destroys, scene loads.
+        // One frame: Start of new components, trigger enters, Update, coroutines, LateUpdate, tweens, end-of-frame coroutines, destroys, scene loads.
         public static void Step()
         {
             Time.Advance(FrameStep);
@@ -53,6 +54,7 @@ namespace UnityEngine
                 b.m_Started = true;
                 Send(b, "Start");
             }
+            Physics.SendTriggerEnters();
             foreach (Behaviour b in s_Behaviours.ToArray())
                 if (b.m_Started && b.m_Running && !b.m_Destroyed) Send(b, "Update");
             Coroutines.RunFrame();
@@ -336,7 +338,7 @@ namespace UnityEngine
 
         internal static bool Send(Behaviour b, string message) { return Invoke(b, FindMessage(b.GetType(), message, 0), null); }
 
-        static bool Send(Behaviour b, string message, object argument) { return Invoke(b, FindMessage(b.GetType(), message, 1), new[] { argument }); }
+        internal static bool Send(Behaviour b, string message, object argument) { return Invoke(b, FindMessage(b.GetType(), message, 1), new[] { argument }); }
 
         static bool Invoke(Behaviour b, MethodInfo method, object[] args)
         {

@@ -3,6 +3,9 @@
 // Each file is read once; later loads return the same object. A file holds one JSON object, either
 //   {"type":"QuestDatabase","fields":{...}}   an asset of that type (a ScriptableObject or another Object), named after the file
 //   {"prefab":OBJECT}                          a prefab: a template in no scene that never gets Awake/OnEnable/Start; Instantiate it
+//   {"prefab":OBJECT,"subassets":[{"type":"TimelineAsset","name":"Intro","fields":{...}},...]}
+//                                              with assets kept inside the prefab's file (such as a timeline and its tracks, which
+//                                              a director and its bindings name by identity); {"ref":"#Intro"} names one
 // OBJECT    = {"name":"X","active":true,"components":[COMPONENT,...],"children":[OBJECT,...]}
 //             (every key optional; the root's name defaults to the file's name, active to true)
 // COMPONENT = {"type":"Image","fields":{...}}   a "Transform" or "RectTransform" entry sets the object's own transform
@@ -76,6 +79,7 @@ namespace UnityEngine
             readonly string m_Path;
             GameObject m_Root;
             readonly List<(object, JsonElement)> m_PendingFields = new List<(object, JsonElement)>();
+            readonly Dictionary<string, Object> m_SubAssets = new Dictionary<string, Object>();
 
             internal AssetReader(string path) { m_Path = path; }
 
@@ -91,6 +95,14 @@ namespace UnityEngine
                     m_Root = Build(prefab, null);
                     if (!prefab.TryGetProperty("name", out _)) m_Root.m_Name = FileName;
                     s_Assets[m_Path] = m_Root;
+                    if (doc.TryGetProperty("subassets", out JsonElement subassets))
+                        foreach (JsonElement sub in subassets.EnumerateArray())
+                        {
+                            var asset = (Object)Cloner.CreateInstance(ResolveType(sub.GetProperty("type").GetString()));
+                            asset.m_Name = sub.GetProperty("name").GetString();
+                            m_SubAssets[asset.m_Name] = asset;
+                            if (sub.TryGetProperty("fields", out JsonElement fields)) m_PendingFields.Add((asset, fields));
+                        }
                     foreach ((object target, JsonElement fields) in m_PendingFields) Fill(target, fields);
                     return m_Root;
                 }
@@ -244,6 +256,8 @@ namespace UnityEngine
                     throw Error("a reference to a " + type.Name + " is {\"ref\":...}, {\"asset\":...}, {\"placeholder\":...} or {\"type\":...,\"fields\":...}");
                 if (v.TryGetProperty("ref", out JsonElement path))
                 {
+                    if (path.GetString().StartsWith("#", StringComparison.Ordinal))
+                        return Adapt(m_SubAssets.TryGetValue(path.GetString().Substring(1), out Object sub) ? sub : throw Error("no subasset '" + path.GetString() + "'"), type);
                     Object target = FindInPrefab(path.GetString());
                     if (v.TryGetProperty("component", out JsonElement component)) target = GetComponent((GameObject)target, component.GetString());
                     return Adapt(target, type);

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Collider and BoxCollider: a box in the object's space that ray casts hit; no simulation.
+// Stand-in for Unity's UnityEngine.Collider and BoxCollider: a box in the object's space that ray casts hit and that reports trigger overlaps; no simulation.
 namespace UnityEngine
 {
     public abstract class Collider : Component
@@ -7,6 +7,9 @@ namespace UnityEngine
 
         // Distance along the ray to where it enters the collider; a ray that starts inside does not hit it, as in Unity.
         internal abstract bool IntersectRay(Ray ray, out float distance);
+
+        // The world-space axis-aligned box around the collider, for trigger overlaps.
+        internal abstract void WorldBox(out Vector3 min, out Vector3 max);
     }
 
     public class BoxCollider : Collider
@@ -35,6 +38,19 @@ namespace UnityEngine
             if (enter < 0f) return false;
             distance = enter;
             return true;
+        }
+
+        internal override void WorldBox(out Vector3 min, out Vector3 max)
+        {
+            Matrix4x4 toWorld = Matrix4x4.LocalToWorld(transform);
+            min = new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity);
+            max = new Vector3(float.NegativeInfinity, float.NegativeInfinity, float.NegativeInfinity);
+            for (int i = 0; i < 8; i++)
+            {
+                Vector3 corner = toWorld.MultiplyPoint3x4(center + new Vector3((i & 1) == 0 ? -size.x : size.x, (i & 2) == 0 ? -size.y : size.y, (i & 4) == 0 ? -size.z : size.z) * 0.5f);
+                min = new Vector3(System.Math.Min(min.x, corner.x), System.Math.Min(min.y, corner.y), System.Math.Min(min.z, corner.z));
+                max = new Vector3(System.Math.Max(max.x, corner.x), System.Math.Max(max.y, corner.y), System.Math.Max(max.z, corner.z));
+            }
         }
 
         static bool Slab(float origin, float direction, ref float enter, ref float exit)

@@ -1,0 +1,196 @@
+// Cutscenes (LevelAnimation timelines), scripted task animations (TaskAnimation from JSON) and the store's dressing.
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using Cinemachine;
+using SimpleJSON;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.Playables;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class CutsceneTests
+{
+    // Updates the TaskAnimation each frame, as the script that starts one would.
+    public class TaskAnimationRunner : MonoBehaviour { public TaskAnimation Animation; void Update() { Animation.Update(); } }
+
+    static string DataFile(string name, [CallerFilePath] string source = "") { return Path.Combine(Path.GetDirectoryName(source), "Data", name); }
+
+    static string Balloon() { return TestGame.Find("MessageBalloon(Clone)")?.GetComponentInChildren<Text>().text; }
+
+    static void TapToContinue()
+    {
+        TestGame.WaitUntil(() => TestGame.Find("TapToContinue") != null, 10);
+        TestGame.Tap("TapToContinue");
+    }
+
+    // The extra scene that the task animation file names: an actor (animator, face) and the helper's clip.
+    static void BuildStage()
+    {
+        new GameObject("Stage", typeof(TaskAnimationHelper)).GetComponent<TaskAnimationHelper>().AnimationClips.Add(new AnimationClip { name = "Wave", length = 0.5f });
+        var actor = new GameObject("Presenter", typeof(NavMeshAgent), typeof(Animator), typeof(SkinnedMeshRenderer));
+        actor.transform.position = new Vector3(2, 0, -2);
+        actor.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { states = {
+            new AnimatorControllerState { name = "Idle" },
+            new AnimatorControllerState { name = "Animation", trigger = "CustomAnimation", clip = new AnimationClip { name = "CustomAnimation" } } } };
+        actor.GetComponent<SkinnedMeshRenderer>().sharedMesh = new Mesh { blendShapeNames = { "Blink", "Smile" } };
+        actor.AddComponent<Character>().Face = actor.GetComponent<SkinnedMeshRenderer>();
+    }
+
+    static void StartStore()
+    {
+        TestGame.Start("Victoria");
+        TestGame.WaitUntil(() => Level.Current.GetGameState() == GameState.FreeWalk, 5);
+        if (TestGame.Find("TutorialDialog(Clone)") != null) TestGame.Tap("TutorialDialog(Clone)/Panel/OkayButton");
+    }
+
+    [Fact]
+    public void IntroOfANewProfilePlaysToItsEndAndHandsBackToTheStore()
+    {
+        TestGame.Start();
+        TestGame.WaitUntil(() => Balloon() == "Welcome to Victoria, your very own store!", 15);
+        var director = TestGame.Find("IntroAnimation(Clone)").GetComponent<PlayableDirector>();
+        Assert.False(Hero.Current.gameObject.activeSelf);
+        TestGame.WaitUntil(() => TestGame.Find("TapToContinue") != null, 5);
+        // Camera track bound by name: the brain on "Main Camera" follows the shot's virtual camera.
+        Assert.Equal(TestGame.Find("IntroAnimation(Clone)/IntroCamera").transform.position, Level.Current.MainCamera.transform.position);
+        double held = director.time;
+        TestGame.Wait(3);
+        Assert.Equal(held, director.time);
+        TestGame.Tap("TapToContinue");
+        TestGame.WaitUntil(() => Balloon() == "Customers are on their way. Let's get the store ready!", 5);
+        TapToContinue();
+        TestGame.WaitUntil(() => Level.Current.GetGameState() == GameState.FreeWalk, 5);
+        Assert.Null(TestGame.Find("IntroAnimation(Clone)"));
+        Assert.True(Hero.Current.gameObject.activeSelf);
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void StoryAnimationInAStoryScenePlaysAndHandsBackToTheMap()
+    {
+        StartStore();
+        // The store as a story scene: its Level marked as no gameplay scene (set after Awake, before Level.Start).
+        EngineHost.RegisterScene("VictoriaStory", StoreSceneBuilder.Build);
+        SceneManager.sceneLoaded += AsStoryScene;
+        try
+        {
+            Game.Current.LoadAnimationScene("VictoriaStory", StoryDatabase.GetDatabase().Storylines[0].Messages.First(m => m.StoryAnimation != null).StoryAnimation, false);
+            TestGame.WaitUntil(() => Balloon() == "Look, the new collection just came in!", 10);
+            TapToContinue();
+            TestGame.WaitUntil(() => Balloon() == "It's beautiful! The customers will love it.", 5);
+            TapToContinue();
+            TestGame.WaitUntil(() => SceneManager.GetActiveScene().name == "MapScene", 10);
+        }
+        finally { SceneManager.sceneLoaded -= AsStoryScene; }
+        TestGame.AssertNoErrors();
+    }
+
+    static void AsStoryScene(Scene scene, LoadSceneMode mode)
+    {
+        if (scene.name == "VictoriaStory") Level.Current.IsGameplayScene = false;
+    }
+
+    [Fact]
+    public void TaskAnimationFileRunsToItsFinishTaskAfterLoadingItsStage()
+    {
+        StartStore();
+        EngineHost.RegisterScene("AnimationStage", BuildStage);
+        var animation = new TaskAnimation(DataFile("StageAnimation.json"));
+        animation.Start();
+        new GameObject("Runner").AddComponent<TaskAnimationRunner>().Animation = animation;
+        TestGame.WaitUntil(() => Balloon() == "Welcome to the show!", 10);
+        GameObject presenter = GameObject.Find("Presenter");
+        Assert.Equal(new Vector3(0, 0, -2), presenter.transform.position);
+        Assert.Equal(100f, presenter.GetComponent<SkinnedMeshRenderer>().GetBlendShapeWeight(1));
+        Assert.NotNull(TestGame.Find("StarBurst(Clone)"));
+        Assert.False(animation.IsFinished());
+        TestGame.Wait(0.5f);
+        TestGame.Tap("TapToContinue");
+        TestGame.WaitUntil(() => animation.IsFinished(), 5);
+        Assert.Equal(new Vector3(0.5f, 0.5f, 0.5f), presenter.transform.localScale);
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void TaskStartsWhenAllItsParentsHaveFinished()
+    {
+        StartStore();
+        var root = new WaitTask(0.1f);
+        var quick = root.AddChild(new WaitTask(0.1f));
+        var slow = root.AddChild(new WaitTask(1f));
+        var join = quick.AddChild(new WaitTask(0f));
+        slow.AddChild(join);
+        root.Start();
+        TestGame.WaitUntil(() => { root.Update(Time.frameCount); return quick.IsFinished(); });
+        Assert.False(join.IsStarted());
+        TestGame.WaitUntil(() => { root.Update(Time.frameCount); return slow.IsFinished(); });
+        Assert.True(join.IsFinished());
+        Assert.True(root.IsTreeFinished());
+    }
+
+    [Fact]
+    public void EachTaskKindSavesWhatItLoads()
+    {
+        StartStore();
+        EngineHost.RegisterScene("AnimationStage", BuildStage);
+        SceneManager.LoadScene("AnimationStage", LoadSceneMode.Additive);
+        TestGame.Wait(0);
+        foreach (JSONNode node in JSONNode.LoadFromFile(DataFile("StageAnimation.json"))["tasks"].Children)
+        {
+            JSONObject data = node["taskData"].IsObject ? node["taskData"].AsObject : new JSONObject();
+            JSONObject saved = SaveLoaded(node["class"], data);
+            foreach (System.Collections.Generic.KeyValuePair<string, JSONNode> pair in data)
+                Assert.Equal(node["class"] + pair.Value.ToString(), node["class"] + saved[pair.Key].ToString());
+            Assert.Equal(saved.ToString(), SaveLoaded(node["class"], saved).ToString());
+        }
+    }
+
+    static JSONObject SaveLoaded(string taskClass, JSONObject data)
+    {
+        var task = (Task)Activator.CreateInstance(typeof(Task).Assembly.GetType(taskClass));
+        task.LoadFromJSON(data);
+        var saved = new JSONObject();
+        task.SaveToJSON(saved);
+        return saved;
+    }
+
+    [Fact]
+    public void BlurCameraBlursTheFarSceneOnSpace()
+    {
+        StartStore();
+        Assert.Null(TestGame.Find("BlurCanvas"));
+        EngineHost.SetKeyDown(KeyCode.Space);
+        TestGame.Wait(0);
+        var image = TestGame.Find("BlurCanvas/BlurImage").GetComponent<RawImage>();
+        Assert.Equal(576, image.texture.width);
+        Assert.Equal(1f, ((Texture2D)image.texture).GetPixels()[0].a);
+        Assert.Equal(13f, Level.Current.BlurCamera.nearClipPlane);
+        Assert.Equal(13.1f, Level.Current.MainCamera.farClipPlane);
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void StoreDressingFollowsTheCameraSortsTexturesAndSwitchesCameras()
+    {
+        StartStore();
+        Transform sign = TestGame.Find("SaleSign").transform, post = TestGame.Find("SaleSignPost").transform, camera = Camera.main.transform;
+        Assert.Equal(0.4f, Vector3.Distance(sign.position, post.position), 3);
+        Assert.True(Quaternion.Angle(Quaternion.LookRotation(camera.position - sign.position), sign.rotation) < 1f);
+        Assert.Equal(new[] { "Poster2", "Poster3", "Poster1" }, Enumerable.Range(0, 3).Select(i => TestGame.Find("PosterWall").transform.GetChild(i).name));
+        Material back = TestGame.Find("WallBack").GetComponent<Renderer>().material, left = TestGame.Find("WallLeft").GetComponent<Renderer>().material;
+        Assert.NotSame(back, left);
+        Assert.All(new[] { back, left }, m => Assert.Equal("wallpaper_victoria", m.mainTexture.name));
+        Assert.StartsWith("rug_", TestGame.Find("Rug").GetComponent<Renderer>().material.mainTexture.name);
+        // The hero steps through the back room door: the brain follows the solo camera.
+        Hero.Current.AddTask(new WalkToTask(Hero.Current.gameObject, TestGame.Find("BackroomDoor").transform.position), true);
+        TestGame.WaitUntil(() => CinemachineBrain.SoloCamera != null && CinemachineBrain.SoloCamera.Name == "BackroomCamera", 10);
+        TestGame.Wait(0);
+        Assert.Equal(TestGame.Find("BackroomCamera").transform.position, camera.position);
+        CinemachineBrain.SoloCamera = null;
+        TestGame.AssertNoErrors();
+    }
+}

@@ -1,0 +1,219 @@
+// Shop editing, purchases, deliveries and trucks (jobs 25 to 30) in the host's store scene "Victoria".
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class EditShopTests
+{
+    const string UI = "InGameUICanvas(Clone)/LevelUI/";
+    const string Dialog = "EditPlacementDialog(Clone)";
+    const string Card = Dialog + "/Editor/Window/Cards/Content/Card";
+    const string Truck = UI + "DeliveryTrucksBox/DeliveryTruck";
+    const string Popup = "InGameUICanvas(Clone)/DeliveryItemPopup/";
+    const string Package = "PackageDialog(Clone)";
+
+    // The store after two finished levels (edit and back buttons shown), its opening tutorials seen.
+    static void EnterStore()
+    {
+        TestGame.Start("Victoria");
+        Player.Current.GetPlayerData().LevelsFinished = 2;
+        Player.Current.AddSeenTutorial("edit_shop");
+        TestGame.Wait(2);
+    }
+
+    static void OpenPlacement(string placement)
+    {
+        if (Level.Current.GetGameState() != GameState.EditShop) TestGame.Tap(UI + "EditShopButton");
+        TestGame.Tap(Dialog + "/Buttons/" + placement + "_button");
+        TestGame.Wait(1);
+    }
+
+    static PlacementItem Item(string name) { return PlacementItem.LoadFromDatabase(name); }
+
+    static string Text(string path) { return TestGame.Find(path).GetComponent<Text>().text; }
+
+    // Buys the sneaker rack (2 hours) and pays its delivery with diamonds from its truck.
+    static void BuyAndDeliverSneakerRack()
+    {
+        OpenPlacement("ShelfPlacement");
+        TestGame.Tap(Card + "/Purchase/Buy");
+        TestGame.Tap(Truck);
+        TestGame.Tap(Popup + "DiamondButton");
+        TestGame.Wait(1);
+    }
+
+    [Fact]
+    public void EditShopOpensAButtonPerPlacementAndItsCards()
+    {
+        EnterStore();
+        OpenPlacement("ShelfPlacement");
+        Assert.Equal(Object.FindObjectsOfType<Placement>().Length, TestGame.Find(Dialog + "/Buttons").GetComponentsInChildren<EditPlacementButton>().Length);
+        Assert.Equal("Sneaker Rack", Text(Card + "/Name"));
+        Assert.Equal("Hat Stand", Text(Card + "(Clone)/Name"));
+        Assert.Equal(Item("Basic_Shelf"), TestGame.Find(Dialog + "/Editor/Window/Spots/Spot").GetComponent<EditPlacementSpot>().GetSelectedItem());
+        Assert.Equal("floor_wood", GameObject.Find("Floor").GetComponent<Renderer>().material.mainTexture.name);
+        TestGame.Tap(UI + "DoneEditShopButton");
+        Assert.Equal(GameState.FreeWalk, Level.Current.GetGameState());
+        Assert.Null(TestGame.Find(Dialog));
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void PurchaseTakesCoinsAndMakesAPendingOrder()
+    {
+        EnterStore();
+        OpenPlacement("ShelfPlacement");
+        long before = Game.Current.GetUnixTime();
+        TestGame.Tap(Card + "/Purchase/Buy");
+
+        Assert.Equal(500, Player.Current.GetCoins());
+        PendingOrder order = Player.Current.GetPendingOrder(Item("Sneaker_Rack"));
+        Assert.InRange(order.DeliveryTime - before, 2 * 3600000L, 2 * 3600000L + 5000);
+        Assert.Contains(NPBinding.NotificationService.Scheduled, n => n.GetNotificationID() == order.NotificationID && n.AlertBody == "Sneaker Rack has been delivered!");
+        Assert.Same(order, TestGame.Find(Truck).GetComponent<DeliveryTruckButton>().GetOrder());
+        OpenPlacement("FloorPlacement");
+        OpenPlacement("ShelfPlacement");
+        Assert.NotNull(TestGame.Find(Card + "/Delivery/SpeedUp"));
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void TooFewCoinsOrTooLowLevelRefuseThePurchase()
+    {
+        EnterStore();
+        Player.Current.ReduceCoins(700, "test");
+        OpenPlacement("ShelfPlacement");
+        TestGame.Tap(Card + "/Purchase/Buy");
+        Assert.NotNull(TestGame.Find("CurrencyCanvas(Clone)/BuyCoinsDialog"));
+        Assert.False(Player.Current.IsOrderPending(Item("Sneaker_Rack")));
+        Assert.Equal(100, Player.Current.GetCoins());
+
+        OpenPlacement("WallPlacement");
+        Assert.Null(TestGame.Find(Card + "/Purchase"));
+        Assert.Equal("3", Text(Card + "/LevelRequired/Level"));
+        TestGame.Tap(Card);
+        Assert.Equal("You need a higher level for this item.", Text("TutorialDialog(Clone)/Panel/Text"));
+        Assert.False(Player.Current.IsOrderPending(Item("Neon_Sign")));
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void TruckSpeedUpTakesDiamondsAndMovesTheDeliveryTime()
+    {
+        EnterStore();
+        OpenPlacement("ShelfPlacement");
+        TestGame.Tap(Card + "/Purchase/Buy");
+        PendingOrder order = Player.Current.GetPendingOrder(Item("Sneaker_Rack"));
+        string notification = order.NotificationID;
+        TestGame.Tap(Truck);
+        Assert.Equal("10", Text(Popup + "DiamondButton/DiamondAmountText"));
+        TestGame.Tap(Popup + "DiamondButton");
+
+        Assert.Equal(60, Player.Current.GetDiamonds());
+        Assert.True(order.DeliveryTime <= Game.Current.GetUnixTime());
+        Assert.DoesNotContain(NPBinding.NotificationService.Scheduled, n => n.GetNotificationID() == notification);
+        TestGame.Wait(1);
+        Assert.NotNull(TestGame.Find(Card + "/Unpack"));
+        Assert.Null(TestGame.Find(Truck).GetComponent<DeliveryTruckButton>().GetOrder());
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void AdOnTheCardFinishesTheDelivery()
+    {
+        EnterStore();
+        OpenPlacement("ShelfPlacement");
+        TestGame.Tap(Card + "(Clone)/Purchase/Buy");
+        TestGame.Tap(Card + "(Clone)/Delivery/SpeedUp");
+        TestGame.Tap(Card + "(Clone)/SpeedUpPanel/Ad");
+        TestGame.Wait(1);
+
+        Assert.False(Player.Current.IsOrderPending(Item("Hat_Stand")));
+        Assert.Equal(70, Player.Current.GetDiamonds());
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void ThirdOrderWithOneTruckIsRefusedUntilASecondIsBought()
+    {
+        EnterStore();
+        Player.Current.AddCoins(1000, "test");
+        BuyAndDeliverSneakerRack();
+        TestGame.Tap(Card + "(Clone)/Purchase/Buy");
+        OpenPlacement("FloorPlacement");
+        TestGame.Tap(Card + "/Purchase/Buy");
+
+        Assert.False(Player.Current.IsOrderPending(Item("Marble_Floor")));
+        Assert.Equal(1800 - 700, Player.Current.GetCoins());
+        Assert.Equal("All your trucks are busy. Wait or buy another truck.", Text("TutorialDialog(Clone)/Panel/Text"));
+        TestGame.Tap("TutorialDialog(Clone)/Panel/OkayButton");
+        TestGame.Wait(1);
+
+        Player.Current.AddDiamonds(100, "test");
+        TestGame.Tap(Truck + "(Clone)");
+        TestGame.Tap("InGameUICanvas(Clone)/BuyDeliveryTruckPopup/BuyButton");
+        Assert.Equal(2, Player.Current.GetPlayerData().DeliveryTruckCount);
+        Assert.Equal(60, Player.Current.GetDiamonds());
+        TestGame.Tap(Card + "/Purchase/Buy");
+        Assert.True(Player.Current.IsOrderPending(Item("Marble_Floor")));
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void UnpackPlacesTheItemWithItsEffectAndItStays()
+    {
+        EnterStore();
+        int customers = Level.LevelStats.CustomersToSpawn;
+        BuyAndDeliverSneakerRack();
+        TestGame.Tap(Card + "/Unpack");
+        TestGame.Wait(1);
+
+        Assert.False(Player.Current.IsOrderPending(Item("Sneaker_Rack")));
+        Assert.Equal(customers + 2, Level.LevelStats.CustomersToSpawn);
+        Placement shelf = GameObject.Find("ShelfPlacement").GetComponent<Placement>();
+        Assert.Equal("Sneaker_Rack(Clone)", shelf.PlacementSpots[1].StoreObject.name);
+
+        TestGame.Tap(UI + "DoneEditShopButton");
+        TestGame.Tap(UI + "BackButton");
+        TestGame.WaitUntil(() => SceneManager.GetActiveScene().name == "MapScene");
+        Game.Current.LoadScene("Victoria", false);
+        TestGame.WaitUntil(() => Level.Current != null && Level.Current.GetGameState() == GameState.FreeWalk);
+        shelf = GameObject.Find("ShelfPlacement").GetComponent<Placement>();
+        Assert.Equal("Sneaker_Rack(Clone)", shelf.PlacementSpots[1].StoreObject.name);
+        Assert.Equal(customers + 2, Level.LevelStats.CustomersToSpawn);
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void PackageDialogRevealsAndFinishesTheOrders()
+    {
+        EnterStore();
+        foreach (string name in new[] { "Sneaker_Rack", "Hat_Stand" })
+        {
+            Player.Current.AddPurchasedProduct(Item(name));
+            Player.Current.ReduceDeliveryTime(Item(name), 3 * 3600000L);
+        }
+        Game.Current.LoadAnimationScene("Victoria", Resources.Load<LevelAnimation>("Animations/PackageAnimation"), false);
+        TestGame.WaitUntil(() => TestGame.Find(Package) != null);
+        TestGame.Wait(2);
+
+        TestGame.Tap(Package + "/Box");
+        TestGame.Wait(1);
+        Assert.Equal("Sneaker Rack!", Text(Package + "/Title"));
+        Assert.Single(Player.Current.GetPendingOrders());
+        TestGame.Tap(Package + "/Box");
+        TestGame.Wait(1);
+        TestGame.Tap(Package + "/Box");
+        TestGame.Wait(1);
+        Assert.Equal("Hat Stand!", Text(Package + "/Title"));
+        Assert.Empty(Player.Current.GetPendingOrders());
+        Assert.Equal(GameState.Intro, Level.Current.GetGameState());
+
+        TestGame.Tap(Package + "/Box");
+        TestGame.WaitUntil(() => Level.Current.GetGameState() == GameState.FreeWalk, 5);
+        Assert.Null(TestGame.Find(Package));
+        Assert.True(Hero.Current.gameObject.activeSelf);
+        TestGame.AssertNoErrors();
+    }
+}

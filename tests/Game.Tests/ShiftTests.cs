@@ -1,0 +1,114 @@
+// The shift in the host's store "Victoria": customers order, are served and pay, or leave angry; the shift ends
+// with the score dialog and Player.FinishLevel; level events.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ShiftTests
+{
+    static Level StartStore()
+    {
+        TestGame.Start("Victoria");
+        TestGame.WaitUntil(() => Level.Current != null && Level.Current.GetGameState() == GameState.FreeWalk, 5);
+        // Tutorials pause the game until tapped away; these tests play as a player who has seen them.
+        foreach (Tutorial tutorial in TutorialDatabase.GetDatabase().Tutorials)
+            Player.Current.AddSeenTutorial(tutorial.Tag);
+        // Customers go straight to the counter and order perfume only (the other stations have their own tests).
+        Object.FindObjectOfType<SpawnStation>().NextStations.RemoveAll(s => !(s is OrderQueueStation));
+        Object.FindObjectOfType<OrderQueueStation>().ProductPlaces = new[] { GameObject.Find("PerfumePlacement").GetComponent<Placement>() };
+        return Level.Current;
+    }
+
+    static Customer OrderingCustomer()
+    {
+        TestGame.WaitUntil(() => Object.FindObjectsOfType<Customer>().Any(c => c.HasOrder() && TestGame.Find("OrderBalloon(Clone)") != null));
+        return Object.FindObjectsOfType<Customer>().First(c => c.HasOrder());
+    }
+
+    static void Serve(Customer customer)
+    {
+        foreach (Product unused in customer.Order.ToList())
+            TestGame.Tap("Perfume_Counter(Clone)");
+        TestGame.WaitUntil(() => Hero.Current.GetActiveTasks().Count == 0);
+        TestGame.Wait(1);
+        GameHost.Tap(customer.GetActiveTaskOfType<OrderTask>().GetOrderBalloon().gameObject);
+        TestGame.WaitUntil(() => customer.UnpaidItems.Count > 0 && !customer.HasOrder());
+    }
+
+    [Fact]
+    public void EnteringTheStoreReachesFreeWalkWithTheStartShiftButton()
+    {
+        Level level = StartStore();
+        Assert.NotNull(TestGame.Find("InGameUICanvas(Clone)/LevelUI/StartShiftButton"));
+        Assert.NotNull(GameUI.Current);
+        Assert.NotNull(Tray.Main);
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void AServedCustomerPaysTheProductsValueAtTheRegister()
+    {
+        StartStore();
+        TestGame.Tap("StartShiftButton");
+        Customer customer = OrderingCustomer();
+        Serve(customer);
+        int paid = customer.UnpaidItems.Sum(p => p.Value), profit = Level.LevelStats.Profit;
+        Assert.True(paid >= 10);
+        TestGame.WaitUntil(() => TestGame.Find("PayBalloon(Clone)") != null);
+        TestGame.Tap("CashRegister");
+        TestGame.WaitUntil(() => customer.UnpaidItems.Count == 0);
+        Assert.Equal(profit + paid, Level.LevelStats.Profit);
+        TestGame.WaitUntil(() => customer == null);
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void AnUnservedCustomerLeavesAngry()
+    {
+        StartStore();
+        TestGame.Tap("StartShiftButton");
+        Customer customer = OrderingCustomer();
+        TestGame.WaitUntil(() => customer.GetMood() == 0, 120);
+        Assert.Contains("Angry!!!", TestGame.Logs);
+        TestGame.WaitUntil(() => customer == null, 20);
+        Assert.Equal(0, Level.LevelStats.Profit);
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void TheShiftEndsAndFinishLevelPaysAndLevelsUp()
+    {
+        Level level = StartStore();
+        Level.LevelStats.CustomersToSpawn = 1;
+        Player.Current.GetPlayerData().Experience = 299;   // one point short of level 2 (300)
+        int coins = Player.Current.GetCoins();
+        TestGame.Tap("StartShiftButton");
+        Serve(OrderingCustomer());
+        TestGame.WaitUntil(() => TestGame.Find("PayBalloon(Clone)") != null);
+        TestGame.Tap("CashRegister");
+        TestGame.WaitUntil(() => TestGame.Find("ScoreDialog(Clone)") != null, 20);
+        Assert.Equal(GameState.PostShift, level.GetGameState());
+        int stars = Level.LevelStats.GetStarsAchieved(), earned = Level.LevelStats.Profit + stars * (stars + 1) / 2 * 5;
+        TestGame.Wait(3);
+        TestGame.Tap("ScoreDialog(Clone)/ScoreCard/ContinueButton");
+        Assert.Equal(coins + earned, Player.Current.GetCoins());
+        Assert.Equal(1, Player.Current.GetPlayerData().LevelsFinished);
+        Assert.Equal(2, Player.Current.GetPlayerLevel());
+        TestGame.WaitUntil(() => Level.Current != level && Level.Current != null, 10);
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void FromTheSecondFinishedLevelAnEventStartsWithItsPopupAndChangesTheBalance()
+    {
+        Level level = StartStore();
+        Player.Current.GetPlayerData().LevelsFinished = 2;
+        level.LevelEvents = new[] { level.LevelEvents.OfType<BlueMondayEvent>().Single() };
+        TestGame.Tap("StartShiftButton");
+        Assert.IsType<BlueMondayEvent>(level.LevelEvent);
+        Assert.Equal("Blue Monday", TestGame.Find("InGameUICanvas(Clone)/EventPopup/Title").GetComponent<UnityEngine.UI.Text>().text);
+        // (8 customers * 5 + quick 1 + combo 1 + mouse 3) = 45, times auto balance 0.9 and the event's 0.8: 32, not 40.
+        Assert.Equal(new[] { 19, 26, 32 }, Level.LevelStats.StarScores);
+        TestGame.AssertNoErrors();
+    }
+}
