@@ -19,6 +19,7 @@ public class EditShopTests
         TestGame.Start("Victoria");
         Player.Current.GetPlayerData().LevelsFinished = 2;
         Player.Current.AddSeenTutorial("edit_shop");
+        Player.Current.AddSeenTutorial("first_level");
         TestGame.Wait(2);
     }
 

@@ -9,10 +9,10 @@ public class ShiftTests
     static Level StartStore()
     {
         TestGame.Start("Victoria");
-        TestGame.WaitUntil(() => Level.Current != null && Level.Current.GetGameState() == GameState.FreeWalk, 5);
         // Tutorials pause the game until tapped away; these tests play as a player who has seen them.
         foreach (Tutorial tutorial in TutorialDatabase.GetDatabase().Tutorials)
             Player.Current.AddSeenTutorial(tutorial.Tag);
+        TestGame.WaitUntil(() => Level.Current != null && Level.Current.GetGameState() == GameState.FreeWalk, 5);
         // Customers go straight to the counter and order perfume only (the other stations have their own tests).
         Object.FindObjectOfType<SpawnStation>().NextStations.RemoveAll(s => !(s is OrderQueueStation));
         Object.FindObjectOfType<OrderQueueStation>().ProductPlaces = new[] { GameObject.Find("PerfumePlacement").GetComponent<Placement>() };
@@ -38,7 +38,13 @@ public class ShiftTests
     [Fact]
     public void EnteringTheStoreReachesFreeWalkWithTheStartShiftButton()
     {
-        Level level = StartStore();
+        TestGame.Start("Victoria");
+        TestGame.WaitUntil(() => Level.Current != null && Level.Current.GetGameState() == GameState.FreeWalk, 5);
+        // The level's tutorial shows and holds the game until it is tapped away.
+        Assert.True(Game.Current.ShowingTutorialOrMessage());
+        Assert.Equal(0, Time.timeScale);
+        TestGame.Tap("TutorialDialog(Clone)/Panel/OkayButton");
+        Assert.True(Player.Current.HasSeenTutorial("first_level"));
         Assert.NotNull(TestGame.Find("InGameUICanvas(Clone)/LevelUI/StartShiftButton"));
         Assert.NotNull(GameUI.Current);
         Assert.NotNull(Tray.Main);
