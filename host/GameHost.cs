@@ -202,15 +202,20 @@ public static class GameHost
     {
         var text = new System.Text.StringBuilder();
         text.AppendLine("[Show] scene " + SceneManager.GetActiveScene().name + ", time scale " + Time.timeScale);
+        if (Camera.main != null) text.AppendLine("[Show] camera at " + Xyz(Camera.main.transform.position) + ", rotation " + Xyz(Camera.main.transform.rotation.eulerAngles));
         foreach (GameObject root in EngineHost.GetRootObjects().Where(r => r.activeInHierarchy))
             ShowTree(root.transform, "  ", text);
         return text.ToString();
     }
 
+    static string Xyz(Vector3 v) { return string.Format(CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##}, {2:0.##})", v.x, v.y, v.z); }
+
     static void ShowTree(Transform node, string indent, System.Text.StringBuilder text)
     {
         Text label = node.GetComponent<Text>();
-        text.AppendLine(indent + node.name + (label != null && label.enabled && !string.IsNullOrEmpty(label.text) ? " \"" + label.text + "\"" : ""));
+        Image image = node.GetComponent<Image>();   // a picture the player reads, e.g. the products an order balloon asks for
+        text.AppendLine(indent + node.name + (label != null && label.enabled && !string.IsNullOrEmpty(label.text) ? " \"" + label.text + "\"" : "")
+            + (image != null && image.enabled && image.sprite != null ? " [" + image.sprite.name + "]" : ""));
         foreach (Transform child in Children(node).Where(c => c.gameObject.activeSelf))
             ShowTree(child, indent + "  ", text);
     }
