@@ -111,9 +111,9 @@ namespace DG.Tweening
         }
 
         // In the transform's own axes, as DOTween punches the local Euler angles.
-        public static Tweener DOPunchRotation(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1)
+        public static Tweener DOPunchRotation(this Transform target, Vector3 punch, float duration, int vibrato = 10)
         {
-            return Punch(target, duration, vibrato, elasticity, () =>
+            return Punch(target, duration, vibrato, 1, () =>
             {
                 Quaternion a = target.rotation;
                 return k => target.rotation = a * Quaternion.Euler(punch * k);

@@ -41,14 +41,6 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetSceneAt(int index) { return new Scene(s_Loaded[index]); }
 
-        // Only a loaded scene is found; otherwise the Scene has an empty name.
-        public static Scene GetSceneByName(string name)
-        {
-            foreach (SceneData scene in s_Loaded)
-                if (scene.m_Name == name) return new Scene(scene);
-            return new Scene(null);
-        }
-
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
 
         public static void LoadScene(string sceneName, LoadSceneMode mode)

@@ -7,13 +7,10 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         public float volume = 1f;
         private bool m_IsPlaying;
         private AudioClip m_LastOneShot;
         private float m_LastOneShotVolume;
-
-        public bool isPlaying => m_IsPlaying;
 
         public void Play()
         {

@@ -6,7 +6,6 @@ namespace UnityEngine.Advertisements
     public enum ShowResult
     {
         Failed,
-        Skipped,
         Finished
     }
 
@@ -17,7 +16,7 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        /// <summary>How every ad shown from now on ends: Finished unless a test sets Skipped or Failed.</summary>
+        /// <summary>How every ad shown from now on ends: Finished unless a test sets Failed.</summary>
         public static ShowResult NextResult = ShowResult.Finished;
 
         static string s_GameId;
