@@ -3,6 +3,7 @@
 // Cinemachine brain (the cutscenes' camera track binds it by name) and a camera switch at the back room door.
 using Cinemachine;
 using UnityEngine;
+using static ScenePart;
 
 public static class StoreDressing
 {
@@ -12,8 +13,8 @@ public static class StoreDressing
         mainCamera.gameObject.AddComponent<CinemachineBrain>();
 
         // The sale sign hangs in front of its post on the side that faces the camera (Target empty: Camera.main).
-        GameObject post = Place("SaleSignPost", new Vector3(-4, 2.5f, 3));
-        Place("SaleSign", new Vector3(-4, 2.5f, 2.6f)).AddComponent<Billboard>().AnchorPoint = post;
+        GameObject post = Part("SaleSignPost", null, new Vector3(-4, 2.5f, 3));
+        Part("SaleSign", null, new Vector3(-4, 2.5f, 2.6f)).AddComponent<Billboard>().AnchorPoint = post;
 
         // A world-space canvas of posters; the sorter draws the lower ones on top.
         GameObject wall = new GameObject("PosterWall", typeof(RectTransform), typeof(Canvas), typeof(CanvasChildSorter));
@@ -49,25 +50,18 @@ public static class StoreDressing
         BoxCollider feet = store.Hero.gameObject.AddComponent<BoxCollider>();
         feet.center = new Vector3(0, 0.1f, 0);
         feet.size = new Vector3(0.5f, 0.2f, 0.5f);
-        GameObject backroomCamera = Place("BackroomCamera", new Vector3(-5, 3, 2));
+        GameObject backroomCamera = Part("BackroomCamera", null, new Vector3(-5, 3, 2));
         backroomCamera.transform.rotation = Quaternion.Euler(30, 0, 0);
-        GameObject door = Place("BackroomDoor", new Vector3(-5, 1, 6));
+        GameObject door = Part("BackroomDoor", null, new Vector3(-5, 1, 6));
         door.AddComponent<BoxCollider>().size = new Vector3(1.5f, 2, 1);
         var trigger = door.AddComponent<CameraSwitchTrigger>();
         trigger.VirtualCamera = backroomCamera.AddComponent<CinemachineVirtualCamera>();
         trigger.SwitchObject = store.Hero.gameObject;
     }
 
-    static GameObject Place(string name, Vector3 position)
-    {
-        var go = new GameObject(name);
-        go.transform.position = position;
-        return go;
-    }
-
     static GameObject Surface(string name, Vector3 position, Material material)
     {
-        GameObject go = Place(name, position);
+        GameObject go = Part(name, null, position);
         go.AddComponent<Renderer>().material = material;
         return go;
     }

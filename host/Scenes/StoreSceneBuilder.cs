@@ -3,6 +3,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
+using static ScenePart;
 
 /// <summary>What the parts of the store scene share while it is built.</summary>
 public class StoreScene
@@ -101,15 +102,6 @@ public static class StoreSceneBuilder
         line.QueuePointTransforms = new[] { Point("Front", line.transform, new Vector3(x, 0, -1), Vector3.zero), Point("Second", line.transform, new Vector3(x, 0, -2.2f), Vector3.zero), Point("Third", line.transform, new Vector3(x, 0, -3.4f), Vector3.zero) };
         line.QueueWorkPosition = Point("WorkPosition", line.transform, new Vector3(x, 0, 0.5f), Vector3.zero);
         return line;
-    }
-
-    static Transform Point(string name, Transform parent, Vector3 position, Vector3 euler)
-    {
-        var point = new GameObject(name).transform;
-        if (parent != null) point.SetParent(parent, false);
-        point.localPosition = position;
-        point.rotation = Quaternion.Euler(euler.x, euler.y, euler.z);
-        return point;
     }
 
     static T Art<T>(string name) where T : Object, new()

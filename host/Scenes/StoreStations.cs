@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.UI;
+using static ScenePart;
 
 public static class StoreStations
 {
@@ -222,14 +223,6 @@ public static class StoreStations
 
     // ---- parts ----
 
-    static GameObject Part(string name, Transform parent, Vector3 localPosition, params Type[] components)
-    {
-        var go = new GameObject(name, components);
-        if (parent != null) go.transform.SetParent(parent, false);
-        go.transform.localPosition = localPosition;
-        return go;
-    }
-
     static GameObject Station(string name, Vector3 position, Vector3 size)
     {
         GameObject go = Part(name, null, position, typeof(BoxCollider));
@@ -237,13 +230,6 @@ public static class StoreStations
         box.center = new Vector3(0, size.y * 0.5f, 0);
         box.size = size;
         return go;
-    }
-
-    static Transform Point(string name, Transform parent, Vector3 localPosition, Vector3 euler)
-    {
-        Transform point = Part(name, parent, localPosition).transform;
-        point.rotation = Quaternion.Euler(euler.x, euler.y, euler.z);   // the stations stand unrotated
-        return point;
     }
 
     // Where the camera zooms to for a minigame: above and in front, looking down at it.

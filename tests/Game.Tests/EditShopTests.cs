@@ -32,7 +32,6 @@ public class EditShopTests
 
     static PlacementItem Item(string name) { return PlacementItem.LoadFromDatabase(name); }
 
-    static string Text(string path) { return TestGame.Find(path).GetComponent<Text>().text; }
 
     // Buys the sneaker rack (2 hours) and pays its delivery with diamonds from its truck.
     static void BuyAndDeliverSneakerRack()
@@ -50,8 +49,8 @@ public class EditShopTests
         EnterStore();
         OpenPlacement("ShelfPlacement");
         Assert.Equal(Object.FindObjectsOfType<Placement>().Length, TestGame.Find(Dialog + "/Buttons").GetComponentsInChildren<EditPlacementButton>().Length);
-        Assert.Equal("Sneaker Rack", Text(Card + "/Name"));
-        Assert.Equal("Hat Stand", Text(Card + "(Clone)/Name"));
+        Assert.Equal("Sneaker Rack", TestGame.Label(Card + "/Name"));
+        Assert.Equal("Hat Stand", TestGame.Label(Card + "(Clone)/Name"));
         Assert.Equal(Item("Basic_Shelf"), TestGame.Find(Dialog + "/Editor/Window/Spots/Spot").GetComponent<EditPlacementSpot>().GetSelectedItem());
         Assert.Equal("floor_wood", GameObject.Find("Floor").GetComponent<Renderer>().material.mainTexture.name);
         TestGame.Tap(UI + "DoneEditShopButton");
@@ -92,9 +91,9 @@ public class EditShopTests
 
         OpenPlacement("WallPlacement");
         Assert.Null(TestGame.Find(Card + "/Purchase"));
-        Assert.Equal("3", Text(Card + "/LevelRequired/Level"));
+        Assert.Equal("3", TestGame.Label(Card + "/LevelRequired/Level"));
         TestGame.Tap(Card);
-        Assert.Equal("You need a higher level for this item.", Text("TutorialDialog(Clone)/Panel/Text"));
+        Assert.Equal("You need a higher level for this item.", TestGame.Label("TutorialDialog(Clone)/Panel/Text"));
         Assert.False(Player.Current.IsOrderPending(Item("Neon_Sign")));
         TestGame.AssertNoErrors();
     }
@@ -108,7 +107,7 @@ public class EditShopTests
         PendingOrder order = Player.Current.GetPendingOrder(Item("Sneaker_Rack"));
         string notification = order.NotificationID;
         TestGame.Tap(Truck);
-        Assert.Equal("10", Text(Popup + "DiamondButton/DiamondAmountText"));
+        Assert.Equal("10", TestGame.Label(Popup + "DiamondButton/DiamondAmountText"));
         TestGame.Tap(Popup + "DiamondButton");
 
         Assert.Equal(60, Player.Current.GetDiamonds());
@@ -147,7 +146,7 @@ public class EditShopTests
 
         Assert.False(Player.Current.IsOrderPending(Item("Marble_Floor")));
         Assert.Equal(1800 - 700, Player.Current.GetCoins());
-        Assert.Equal("All your trucks are busy. Wait or buy another truck.", Text("TutorialDialog(Clone)/Panel/Text"));
+        Assert.Equal("All your trucks are busy. Wait or buy another truck.", TestGame.Label("TutorialDialog(Clone)/Panel/Text"));
         TestGame.Tap("TutorialDialog(Clone)/Panel/OkayButton");
         TestGame.Wait(1);
 
@@ -201,13 +200,13 @@ public class EditShopTests
 
         TestGame.Tap(Package + "/Box");
         TestGame.Wait(1);
-        Assert.Equal("Sneaker Rack!", Text(Package + "/Title"));
+        Assert.Equal("Sneaker Rack!", TestGame.Label(Package + "/Title"));
         Assert.Single(Player.Current.GetPendingOrders());
         TestGame.Tap(Package + "/Box");
         TestGame.Wait(1);
         TestGame.Tap(Package + "/Box");
         TestGame.Wait(1);
-        Assert.Equal("Hat Stand!", Text(Package + "/Title"));
+        Assert.Equal("Hat Stand!", TestGame.Label(Package + "/Title"));
         Assert.Empty(Player.Current.GetPendingOrders());
         Assert.Equal(GameState.Intro, Level.Current.GetGameState());
 

@@ -2,7 +2,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.SceneManagement;
@@ -18,8 +17,7 @@ public class MapTests
         data.TutorialsSeen.AddRange(new[] { "map_scene", "story_phone", "mission_menu" });
         edit?.Invoke(data);
         string dir = TestGame.NewDataDir();
-        using (var stream = File.Create(Path.Combine(dir, "PlayerProfile.sav")))
-            new BinaryFormatter().Serialize(stream, data);
+        TestGame.WriteProfile(dir, data);
         Analytics.Events.Clear();
         TestGame.Start("MapScene", dir, development);
         TestGame.Wait(1);
@@ -33,7 +31,6 @@ public class MapTests
     static Analytics.RecordedEvent Sent(string name) { return Analytics.Events.LastOrDefault(e => e.Name == name); }
     static GameObject Find(string path) { return TestGame.Find(path); }
     static void Tap(string path) { TestGame.Tap(path); }
-    static string Label(string path) { return Find(path).GetComponent<Text>().text; }
     static void WaitForScene(string name) { TestGame.WaitUntil(() => SceneManager.GetActiveScene().name == name, 5); }
 
     [Fact]
@@ -50,7 +47,7 @@ public class MapTests
             // The remote news arrives after the first map start: the next visit shows it.
             Game.Current.LoadScene("MapScene", false);
             TestGame.Wait(1);
-            Assert.Equal("Summer sale in every shop this week!", Label(T + "Text"));
+            Assert.Equal("Summer sale in every shop this week!", TestGame.Label(T + "Text"));
             Assert.Equal(GameValues.NewsMessage, Data.LastSeenNewsMessage);
             Tap(T + "OkayButton");
             Tap("Victoria");
@@ -66,18 +63,18 @@ public class MapTests
         Quest easy = Data.ActiveQuests[0];
         Player.Current.QuestTrigger(easy.Trigger, easy.Target, easy.FilterStrings);
         Tap("MapUI/MissionButton");
-        Assert.Equal(easy.Target + "/" + easy.Target, Label(Q + "Quest1/Active/ProgressBar/Progress"));
+        Assert.Equal(easy.Target + "/" + easy.Target, TestGame.Label(Q + "Quest1/Active/ProgressBar/Progress"));
         // An incomplete mission offers no collect button.
         Assert.Null(Find(Q + "Quest3/Active/CollectButton"));
         Tap(Q + "Quest1/Active/CollectButton");
         Assert.Equal(1000, Coins);
         Assert.Equal(easy.Description, Sent("mission_completed").Parameters["mission"]);
         Assert.Equal("mission", Sent("notification_scheduled").Parameters["type"]);
-        Assert.Matches("^Next mission available: (12h|11h 59m)", Label(Q + "Quest1/Collected/Cooldown"));
+        Assert.Matches("^Next mission available: (12h|11h 59m)", TestGame.Label(Q + "Quest1/Collected/Cooldown"));
         easy.CollectedTimeStamp -= (GameValues.QuestCooldownInMinutes + 1) * 60000L;
         TestGame.Wait(0.1f);
         Assert.DoesNotContain(Data.ActiveQuests, q => ReferenceEquals(q, easy));
-        Assert.Equal(Data.ActiveQuests[2].Description, Label(Q + "Quest3/Active/Description"));
+        Assert.Equal(Data.ActiveQuests[2].Description, TestGame.Label(Q + "Quest3/Active/Description"));
         TestGame.AssertNoErrors();
     }
 
@@ -85,7 +82,7 @@ public class MapTests
     public void DailyRewardPaysOncePerDay()
     {
         string dir = StartMap(d => d.DailyRewardsCollected = 1);
-        Assert.Equal("Day 2", Label("MapUI/DailyRewardDialog/Panel/Cards/Day(Clone)/Title"));
+        Assert.Equal("Day 2", TestGame.Label("MapUI/DailyRewardDialog/Panel/Cards/Day(Clone)/Title"));
         Tap("MapUI/DailyRewardDialog/Panel/CollectButton");
         Assert.Equal(80, Diamonds);
         Assert.Equal(2, Data.DailyRewardsCollected);
@@ -103,7 +100,7 @@ public class MapTests
     {
         StartMap(d => d.LevelsFinished = 15);
         Tap(R + "Intro/StartButton");
-        Assert.Equal("How much fun is the game?", Label(R + "Rating/Question"));
+        Assert.Equal("How much fun is the game?", TestGame.Label(R + "Rating/Question"));
         Assert.Null(Find(R + "Rating/NextButton"));
         foreach (string star in new[] { "Star4", "Star2", "Star5" })
         {
@@ -123,7 +120,7 @@ public class MapTests
     {
         StartMap();
         Tap("MapUI/PhoneButton");
-        Assert.Equal("1", Label(P + "Contacts/Content/Contact/Unread/Count"));
+        Assert.Equal("1", TestGame.Label(P + "Contacts/Content/Contact/Unread/Count"));
         Tap(P + "Contacts/Content/Contact");
         string chat = P + "Chat/";
         Tap(chat + "TapToContinue");
@@ -148,7 +145,7 @@ public class MapTests
     public void TutorialsWaitAndPauseUntilSeen()
     {
         StartMap(d => d.TutorialsSeen.Clear());
-        Assert.StartsWith("This is the map", Label(T + "Text"));
+        Assert.StartsWith("This is the map", TestGame.Label(T + "Text"));
         Assert.Equal(0, Time.timeScale);
         Tap(T + "OkayButton");
         TestGame.Wait(0.5f);
@@ -176,10 +173,10 @@ public class MapTests
         Assert.Equal(70, Diamonds);
         Tap(bar + "BuyCoinsDialog/Pack0");
         Assert.Equal(40, Diamonds);
-        TestGame.WaitUntil(() => Label(bar + "Bar/Coins/Amount") == "1800", 5);
+        TestGame.WaitUntil(() => TestGame.Label(bar + "Bar/Coins/Amount") == "1800", 5);
         Player.Current.AddPlayerExperience(300);
         CurrencyOverview.Current.CreateExperienceFloaters(Vector3.zero, 300);
-        TestGame.WaitUntil(() => Label(bar + "Bar/Level/Badge/Level") == "2", 5);
+        TestGame.WaitUntil(() => TestGame.Label(bar + "Bar/Level/Badge/Level") == "2", 5);
         TestGame.AssertNoErrors();
     }
 

@@ -3,7 +3,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.SceneManagement;
@@ -20,12 +19,6 @@ public class StartTests
         TestGame.WaitUntil(() => Scene() == scene, 10);
     }
 
-    static void WriteProfile(string dataDir, PlayerData data)
-    {
-        using (var stream = new FileStream(Path.Combine(dataDir, "PlayerProfile.sav"), FileMode.Create))
-            new BinaryFormatter().Serialize(stream, data);
-    }
-
     static bool Sent(string eventName) { return Analytics.Events.Any(e => e.Name == eventName); }
 
     [Theory]
@@ -36,7 +29,7 @@ public class StartTests
     {
         string dir = TestGame.NewDataDir();
         if (levelsFinished > 0)
-            WriteProfile(dir, new PlayerData { LevelsFinished = levelsFinished });
+            TestGame.WriteProfile(dir, new PlayerData { LevelsFinished = levelsFinished });
         TestGame.Start(dataDir: dir);
         TestGame.Wait(0);
         Assert.True(Game.Current != null);
@@ -71,7 +64,7 @@ public class StartTests
         string dir = TestGame.NewDataDir();
         var old = new PlayerData { PlayerDataVersion = 0, LevelsFinished = 7 };
         old.TutorialsSeen.Add("edit_shop");
-        WriteProfile(dir, old);
+        TestGame.WriteProfile(dir, old);
         StartAndWaitForScene(dir, "MapScene");
         PlayerData data = Player.Current.GetPlayerData();
         Assert.Equal(PlayerData.CurrentPlayerDataVersion, data.PlayerDataVersion);
@@ -134,7 +127,7 @@ public class StartTests
         string dir = TestGame.NewDataDir();
         var played = new PlayerData { LevelsFinished = 1 };
         played.TutorialsSeen.AddRange(new[] { "first_level", "edit_shop" });   // their dialogs would pause the game
-        WriteProfile(dir, played);
+        TestGame.WriteProfile(dir, played);
         StartAndWaitForScene(dir, "Victoria");
         TestGame.Wait(2);
         Image fade = TestGame.Find("FadeScreen(Clone)/Fade").GetComponent<Image>();

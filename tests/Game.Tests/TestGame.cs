@@ -2,7 +2,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -30,6 +32,16 @@ public static class TestGame
         Directory.CreateDirectory(dir);
         return dir;
     }
+
+    /// <summary>Saves the profile where the game loads it from.</summary>
+    public static void WriteProfile(string dataDir, PlayerData data)
+    {
+        using (var stream = File.Create(Path.Combine(dataDir, "PlayerProfile.sav")))
+            new BinaryFormatter().Serialize(stream, data);
+    }
+
+    /// <summary>The text of the Text at the path.</summary>
+    public static string Label(string path) { return Find(path).GetComponent<Text>().text; }
 
     public static void Wait(float seconds) { GameHost.Wait(seconds); }
 
