@@ -115,33 +115,12 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        // 0..1 from the machine's battery where the system reports one, else -1 as Unity gives when it cannot tell.
-        public static float batteryLevel
-        {
-            get
-            {
-                const string supplies = "/sys/class/power_supply";
-                if (!Directory.Exists(supplies)) return -1f;
-                foreach (string supply in Directory.GetDirectories(supplies, "BAT*"))
-                {
-                    string capacity = Path.Combine(supply, "capacity");
-                    if (File.Exists(capacity) && int.TryParse(File.ReadAllText(capacity).Trim(), out int percent)) return percent / 100f;
-                }
-                return -1f;
-            }
-        }
+        // The device is not here: -1, as Unity gives where it cannot tell.
+        public static float batteryLevel { get { return -1f; } }
 
         public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
 
-        public static string deviceModel
-        {
-            get
-            {
-                const string product = "/sys/class/dmi/id/product_name";
-                string model = File.Exists(product) ? File.ReadAllText(product).Trim() : "";
-                return model.Length > 0 ? model : RuntimeInformation.OSArchitecture + " " + RuntimeInformation.OSDescription;
-            }
-        }
+        public static string deviceModel { get { return RuntimeInformation.OSArchitecture + " " + RuntimeInformation.OSDescription; } }
     }
 
     public enum KeyCode { Space = 32 }
