@@ -42,7 +42,6 @@ public static class MapSceneBuilder
 
         // The store on the map: tapping it (or its pointer) goes there.
         var victoria = new GameObject("Victoria", typeof(BoxCollider), typeof(MapLocationButton));
-        victoria.transform.position = new Vector3(0, 0, 0);
         victoria.GetComponent<BoxCollider>().size = new Vector3(4, 3, 4);
         var location = victoria.GetComponent<MapLocationButton>();
         location.SceneName = "Victoria";

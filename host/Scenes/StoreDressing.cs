@@ -17,16 +17,11 @@ public static class StoreDressing
         Part("SaleSign", null, new Vector3(-4, 2.5f, 2.6f)).AddComponent<Billboard>().AnchorPoint = post;
 
         // A world-space canvas of posters; the sorter draws the lower ones on top.
-        GameObject wall = new GameObject("PosterWall", typeof(RectTransform), typeof(Canvas), typeof(CanvasChildSorter));
-        wall.transform.position = new Vector3(-1, 2, 4.9f);
+        GameObject wall = Part("PosterWall", null, new Vector3(-1, 2, 4.9f), typeof(RectTransform), typeof(Canvas), typeof(CanvasChildSorter));
         wall.transform.localScale = new Vector3(0.01f, 0.01f, 0.01f);
         float[] heights = { 0, 80, 40 };
         for (int i = 0; i < heights.Length; i++)
-        {
-            var poster = new GameObject("Poster" + (i + 1), typeof(RectTransform), typeof(UnityEngine.UI.Image));
-            poster.transform.SetParent(wall.transform, false);
-            poster.GetComponent<RectTransform>().anchoredPosition = new Vector2(i * 120, heights[i]);
-        }
+            Part("Poster" + (i + 1), wall.transform, Vector3.zero, typeof(RectTransform), typeof(UnityEngine.UI.Image)).GetComponent<RectTransform>().anchoredPosition = new Vector2(i * 120, heights[i]);
 
         // The walls share the plain material; the wallpaper item gives each its own copy with the wallpaper.
         var plain = new Material { name = "wall_plain" };

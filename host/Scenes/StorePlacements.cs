@@ -2,6 +2,7 @@
 // the items for sale (from Resources/ProductDatabase), and the floor whose texture a PlacementTexture changes.
 using System.Collections.Generic;
 using UnityEngine;
+using static ScenePart;
 
 public static class StorePlacements
 {
@@ -12,8 +13,7 @@ public static class StorePlacements
         Placement shelf = Add(placements, "ShelfPlacement", "Shelves", new Vector3(-2, 0, 2), "Sneaker_Rack", "Hat_Stand");
         shelf.PlacementSpots = new[] { Spot(new Vector3(0, 0, 0), "Basic_Shelf", null), Spot(new Vector3(1.5f, 0, 0), null, null) };
 
-        var floor = new GameObject("Floor", typeof(Renderer));
-        floor.transform.SetParent(placements.transform);
+        GameObject floor = Part("Floor", placements.transform, Vector3.zero, typeof(Renderer));
         floor.GetComponent<Renderer>().material = new Material { name = "Floor" };
         Placement floorPlacement = Add(placements, "FloorPlacement", "Floor", new Vector3(0, 0, 0), "Marble_Floor");
         floorPlacement.PlacementSpots = new[] { Spot(Vector3.zero, "Basic_Floor", floor) };
@@ -24,10 +24,7 @@ public static class StorePlacements
 
     static Placement Add(GameObject parent, string name, string title, Vector3 position, params string[] forSale)
     {
-        var go = new GameObject(name, typeof(Placement));
-        go.transform.SetParent(parent.transform);
-        go.transform.position = position;
-        Placement placement = go.GetComponent<Placement>();
+        Placement placement = Part(name, parent.transform, position, typeof(Placement)).GetComponent<Placement>();
         placement.PlacementName = title;
         placement.PurchasableItems = new List<PlacementItem>();
         foreach (string item in forSale)

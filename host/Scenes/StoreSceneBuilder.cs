@@ -40,27 +40,22 @@ public static class StoreSceneBuilder
         level.LevelStartSound = Art<AudioClip>("level_start");
         level.LevelEndSound = Art<AudioClip>("level_end");
 
-        var hero = new GameObject("Hero", typeof(NavMeshAgent), typeof(Animator), typeof(Hero));
-        hero.transform.position = new Vector3(0, 0, 1.5f);
-        store.Hero = hero.GetComponent<Hero>();
+        store.Hero = Part("Hero", null, new Vector3(0, 0, 1.5f), typeof(NavMeshAgent), typeof(Animator), typeof(Hero)).GetComponent<Hero>();
 
         // Customers: the door they come in by, the counter with two queue lines, the register, the door out.
-        var exit = new GameObject("Exit").AddComponent<Station>();
-        exit.transform.position = new Vector3(6, 0, -4);
+        var exit = Part("Exit", null, new Vector3(6, 0, -4)).AddComponent<Station>();
         exit.EntranceAcceptRange = 0.5f;
         exit.MaxOccupants = 10;
         exit.Mandetory = true;   // an angry customer (mood 0) still walks out
         exit.NextStations = new List<Station>();
         exit.ProductPlaces = new Placement[0];
 
-        store.Counter = new GameObject("Counter").AddComponent<OrderQueueStation>();
-        store.Counter.transform.position = new Vector3(0, 0, 2);
+        store.Counter = Part("Counter", null, new Vector3(0, 0, 2)).AddComponent<OrderQueueStation>();
         store.Counter.EntranceAcceptRange = 1f;
         store.Counter.NextStations = new List<Station> { exit };
         store.Counter.QueueLines = new[] { Line(store.Counter.transform, "LineLeft", -1), Line(store.Counter.transform, "LineRight", 1) };
 
-        store.Spawn = new GameObject("Entrance").AddComponent<SpawnStation>();
-        store.Spawn.transform.position = new Vector3(-6, 0, -4);
+        store.Spawn = Part("Entrance", null, new Vector3(-6, 0, -4)).AddComponent<SpawnStation>();
         store.Spawn.MaxOccupants = 10;
         store.Spawn.SpawnDelay = 4;
         store.Spawn.FirstSpawnDelay = 2;
@@ -68,9 +63,7 @@ public static class StoreSceneBuilder
         store.Spawn.ProductPlaces = new Placement[0];
         store.Spawn.CustomerPrefabs = new[] { Resources.Load<GameObject>("Characters/Customer") };
 
-        var register = new GameObject("CashRegister", typeof(BoxCollider), typeof(CashRegister));
-        register.transform.position = new Vector3(2.5f, 0, 2.5f);
-        store.Register = register.GetComponent<CashRegister>();
+        store.Register = Part("CashRegister", null, new Vector3(2.5f, 0, 2.5f), typeof(BoxCollider), typeof(CashRegister)).GetComponent<CashRegister>();
         store.Register.WorkPosition = new Vector3(0, 0, 1);
         store.Register.QueueStations = new List<QueueStation> { store.Counter };
         store.Register.ComboVoices = new[] { Art<AudioClip>("combo_cool"), Art<AudioClip>("combo_stunning") };
@@ -78,8 +71,7 @@ public static class StoreSceneBuilder
 
         // The simplest product station, a perfume counter, placed as the game places products: a placement spot
         // whose default item is the station's prefab.
-        var counterPlacement = new GameObject("PerfumePlacement").AddComponent<Placement>();
-        counterPlacement.transform.position = new Vector3(-3, 0, 3);
+        var counterPlacement = Part("PerfumePlacement", null, new Vector3(-3, 0, 3)).AddComponent<Placement>();
         counterPlacement.PlacementName = "Perfume";
         PlacementItem perfume = Resources.Load<PlacementItem>("ProductDatabase/Perfume_Counter");
         counterPlacement.PlacementSpots = new[] { new PlacementSpot { Item = perfume } };
@@ -97,8 +89,7 @@ public static class StoreSceneBuilder
     // A queue line in front of the counter: the front point first, the hero serves from behind the counter.
     static QueueLine Line(Transform counter, string name, float x)
     {
-        var line = new GameObject(name).AddComponent<QueueLine>();
-        line.transform.SetParent(counter, false);
+        var line = Part(name, counter, Vector3.zero).AddComponent<QueueLine>();
         line.QueuePointTransforms = new[] { Point("Front", line.transform, new Vector3(x, 0, -1), Vector3.zero), Point("Second", line.transform, new Vector3(x, 0, -2.2f), Vector3.zero), Point("Third", line.transform, new Vector3(x, 0, -3.4f), Vector3.zero) };
         line.QueueWorkPosition = Point("WorkPosition", line.transform, new Vector3(x, 0, 0.5f), Vector3.zero);
         return line;

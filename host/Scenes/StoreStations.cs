@@ -17,8 +17,7 @@ public static class StoreStations
         Transform canvas = new GameObject("StationCanvas", typeof(RectTransform), typeof(Canvas)).transform;
 
         var stations = new[] { SteamPress(), TailorTable(), ShoeShine(canvas), SaleBin(canvas), DressRack() };
-        var placement = new GameObject("Station Placement").AddComponent<Placement>();
-        placement.transform.position = new Vector3(0, 0, 5);
+        var placement = Part("Station Placement", null, new Vector3(0, 0, 5)).AddComponent<Placement>();
         placement.PlacementName = "Stations";
         placement.EditButtonIcon = Icon("edit_stations");
         placement.PurchasableItems = new List<PlacementItem>();

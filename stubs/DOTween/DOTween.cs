@@ -9,13 +9,10 @@ namespace DG.Tweening
     {
         // Standalone tweens and sequences; a tween appended to a sequence leaves this list and runs inside it.
         static readonly List<Tween> tweens = new List<Tween>();
-        // Safe mode (DOTween's default) catches an exception thrown by a tween's setter or callback instead of letting it out.
-        static bool useSafeMode = true;
 
-        // Nothing is pooled here, so recycleAllByDefault has nothing to do; the log level is DOTween's default.
+        // Nothing is pooled here and the log level is DOTween's default; the game asks for safe mode, which is always on (see Safe).
         public static void Init(bool recycleAllByDefault, bool useSafeMode, LogBehaviour logBehaviour)
         {
-            DOTween.useSafeMode = useSafeMode;
         }
 
         public static Sequence Sequence()
@@ -65,14 +62,9 @@ namespace DG.Tweening
             foreach (Tween t in tweens.ToArray()) Kill(t);
         }
 
-        // Runs a setter or callback; in safe mode an exception is logged and reported as a failure (false).
+        // Safe mode: runs a setter or callback; an exception is logged and reported as a failure (false).
         internal static bool Safe(Action action)
         {
-            if (!useSafeMode)
-            {
-                action();
-                return true;
-            }
             try
             {
                 action();

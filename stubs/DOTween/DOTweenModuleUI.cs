@@ -9,29 +9,17 @@ namespace DG.Tweening
         // Alpha only; the colour's other channels are left as they are at each step.
         public static Tweener DOFade(this Image target, float endValue, float duration)
         {
-            return new Tweener(target, duration, () =>
-            {
-                float a = target.color.a;
-                return e => { Color c = target.color; c.a = a + (endValue - a) * e; target.color = c; };
-            });
+            return Tweener.To(target, duration, endValue, () => target.color.a, v => { Color c = target.color; c.a = v; target.color = c; });
         }
 
         public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration)
         {
-            return new Tweener(target, duration, () =>
-            {
-                float a = target.anchoredPosition.x;
-                return e => { Vector2 p = target.anchoredPosition; p.x = a + (endValue - a) * e; target.anchoredPosition = p; };
-            });
+            return Tweener.To(target, duration, endValue, () => target.anchoredPosition.x, v => { Vector2 p = target.anchoredPosition; p.x = v; target.anchoredPosition = p; });
         }
 
         public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration)
         {
-            return new Tweener(target, duration, () =>
-            {
-                float a = target.anchoredPosition.y;
-                return e => { Vector2 p = target.anchoredPosition; p.y = a + (endValue - a) * e; target.anchoredPosition = p; };
-            });
+            return Tweener.To(target, duration, endValue, () => target.anchoredPosition.y, v => { Vector2 p = target.anchoredPosition; p.y = v; target.anchoredPosition = p; });
         }
 
         public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration)

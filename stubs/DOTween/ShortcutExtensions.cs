@@ -10,11 +10,7 @@ namespace DG.Tweening
         {
             if (endValue < 0) endValue = 0;
             else if (endValue > 1) endValue = 1;
-            return new Tweener(target, duration, () =>
-            {
-                float a = target.volume;
-                return e => target.volume = a + (endValue - a) * e;
-            });
+            return Tweener.To(target, duration, endValue, () => target.volume, v => target.volume = v);
         }
 
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
@@ -33,20 +29,12 @@ namespace DG.Tweening
         // The single-axis tweens change only their axis and leave the others as they are at each step.
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
         {
-            return new Tweener(target, duration, () =>
-            {
-                float a = target.localPosition.x;
-                return e => { Vector3 p = target.localPosition; p.x = a + (endValue - a) * e; target.localPosition = p; };
-            });
+            return Tweener.To(target, duration, endValue, () => target.localPosition.x, v => { Vector3 p = target.localPosition; p.x = v; target.localPosition = p; });
         }
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
         {
-            return new Tweener(target, duration, () =>
-            {
-                float a = target.localPosition.y;
-                return e => { Vector3 p = target.localPosition; p.y = a + (endValue - a) * e; target.localPosition = p; };
-            });
+            return Tweener.To(target, duration, endValue, () => target.localPosition.y, v => { Vector3 p = target.localPosition; p.y = v; target.localPosition = p; });
         }
 
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration)
@@ -93,11 +81,7 @@ namespace DG.Tweening
 
         public static Tweener DOScaleY(this Transform target, float endValue, float duration)
         {
-            return new Tweener(target, duration, () =>
-            {
-                float a = target.localScale.y;
-                return e => { Vector3 s = target.localScale; s.y = a + (endValue - a) * e; target.localScale = s; };
-            });
+            return Tweener.To(target, duration, endValue, () => target.localScale.y, v => { Vector3 s = target.localScale; s.y = v; target.localScale = s; });
         }
 
         // Punches add a decaying swing to the value the tween starts from, and end back on it.

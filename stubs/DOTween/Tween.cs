@@ -67,6 +67,16 @@ namespace DG.Tweening
             DOTween.Register(this);
         }
 
+        // A tween of one float, from its value when the tween starts to endValue.
+        internal static Tweener To(UnityEngine.Object target, float duration, float endValue, Func<float> getter, Action<float> setter)
+        {
+            return new Tweener(target, duration, () =>
+            {
+                float a = getter();
+                return e => setter(a + (endValue - a) * e);
+            });
+        }
+
         internal override bool Goto(float time)
         {
             if (target == null) return false; // a destroyed target stops the tween

@@ -13,7 +13,6 @@ namespace VoxelBusters.NativePlugins
         public static event ReceivedNotificationResponse DidReceiveLocalNotificationEvent;
         public static event ReceivedNotificationResponse DidLaunchWithLocalNotificationEvent;
 
-        NotificationType m_RegisteredTypes;
         readonly List<CrossPlatformNotification> m_Scheduled = new List<CrossPlatformNotification>();
 
         /// <summary>The pending local notifications, in the order they were scheduled.</summary>
@@ -22,9 +21,9 @@ namespace VoxelBusters.NativePlugins
             get { return m_Scheduled; }
         }
 
+        // Every type is shown here; there is no permission to ask.
         public void RegisterNotificationTypes(NotificationType notificationTypes)
         {
-            m_RegisteredTypes = notificationTypes;
         }
 
         /// <summary>Gives the notification its ID (unique across runs, as saved IDs are cancelled later) and keeps it.</summary>

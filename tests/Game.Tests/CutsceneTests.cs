@@ -40,13 +40,6 @@ public class CutsceneTests
         actor.AddComponent<Character>().Face = actor.GetComponent<SkinnedMeshRenderer>();
     }
 
-    static void StartStore()
-    {
-        TestGame.Start("Victoria");
-        TestGame.WaitUntil(() => Level.Current.GetGameState() == GameState.FreeWalk, 5);
-        if (TestGame.Find("TutorialDialog(Clone)") != null) TestGame.Tap("TutorialDialog(Clone)/Panel/OkayButton");
-    }
-
     [Fact]
     public void IntroOfANewProfilePlaysToItsEndAndHandsBackToTheStore()
     {
@@ -72,7 +65,7 @@ public class CutsceneTests
     [Fact]
     public void StoryAnimationInAStoryScenePlaysAndHandsBackToTheMap()
     {
-        StartStore();
+        TestGame.EnterStore();
         // The store as a story scene: its Level marked as no gameplay scene (set after Awake, before Level.Start).
         EngineHost.RegisterScene("VictoriaStory", StoreSceneBuilder.Build);
         SceneManager.sceneLoaded += AsStoryScene;
@@ -83,7 +76,7 @@ public class CutsceneTests
             TapToContinue();
             TestGame.WaitUntil(() => Balloon() == "It's beautiful! The customers will love it.", 5);
             TapToContinue();
-            TestGame.WaitUntil(() => SceneManager.GetActiveScene().name == "MapScene", 10);
+            TestGame.WaitForScene("MapScene");
         }
         finally { SceneManager.sceneLoaded -= AsStoryScene; }
         TestGame.AssertNoErrors();
@@ -97,7 +90,7 @@ public class CutsceneTests
     [Fact]
     public void TaskAnimationFileRunsToItsFinishTaskAfterLoadingItsStage()
     {
-        StartStore();
+        TestGame.EnterStore();
         EngineHost.RegisterScene("AnimationStage", BuildStage);
         var animation = new TaskAnimation(DataFile("StageAnimation.json"));
         animation.Start();
@@ -118,7 +111,7 @@ public class CutsceneTests
     [Fact]
     public void TaskStartsWhenAllItsParentsHaveFinished()
     {
-        StartStore();
+        TestGame.EnterStore();
         var root = new WaitTask(0.1f);
         var quick = root.AddChild(new WaitTask(0.1f));
         var slow = root.AddChild(new WaitTask(1f));
@@ -135,7 +128,7 @@ public class CutsceneTests
     [Fact]
     public void EachTaskKindSavesWhatItLoads()
     {
-        StartStore();
+        TestGame.EnterStore();
         EngineHost.RegisterScene("AnimationStage", BuildStage);
         SceneManager.LoadScene("AnimationStage", LoadSceneMode.Additive);
         TestGame.Wait(0);
@@ -161,7 +154,7 @@ public class CutsceneTests
     [Fact]
     public void BlurCameraBlursTheFarSceneOnSpace()
     {
-        StartStore();
+        TestGame.EnterStore();
         Assert.Null(TestGame.Find("BlurCanvas"));
         EngineHost.SetKeyDown(KeyCode.Space);
         TestGame.Wait(0);
@@ -176,7 +169,7 @@ public class CutsceneTests
     [Fact]
     public void StoreDressingFollowsTheCameraSortsTexturesAndSwitchesCameras()
     {
-        StartStore();
+        TestGame.EnterStore();
         Transform sign = TestGame.Find("SaleSign").transform, post = TestGame.Find("SaleSignPost").transform, camera = Camera.main.transform;
         Assert.Equal(0.4f, Vector3.Distance(sign.position, post.position), 3);
         Assert.True(Quaternion.Angle(Quaternion.LookRotation(camera.position - sign.position), sign.rotation) < 1f);

@@ -1,11 +1,11 @@
 // Shop editing, purchases, deliveries and trucks (jobs 25 to 30) in the host's store scene "Victoria".
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
-public class EditShopTests
+public class EditShopTests : System.IDisposable
 {
+    public void Dispose() { TestGame.AssertNoErrors(); }
+
     const string UI = "InGameUICanvas(Clone)/LevelUI/";
     const string Dialog = "EditPlacementDialog(Clone)";
     const string Card = Dialog + "/Editor/Window/Cards/Content/Card";
@@ -56,7 +56,6 @@ public class EditShopTests
         TestGame.Tap(UI + "DoneEditShopButton");
         Assert.Equal(GameState.FreeWalk, Level.Current.GetGameState());
         Assert.Null(TestGame.Find(Dialog));
-        TestGame.AssertNoErrors();
     }
 
     [Fact]
@@ -75,7 +74,6 @@ public class EditShopTests
         OpenPlacement("FloorPlacement");
         OpenPlacement("ShelfPlacement");
         Assert.NotNull(TestGame.Find(Card + "/Delivery/SpeedUp"));
-        TestGame.AssertNoErrors();
     }
 
     [Fact]
@@ -95,7 +93,6 @@ public class EditShopTests
         TestGame.Tap(Card);
         Assert.Equal("You need a higher level for this item.", TestGame.Label("TutorialDialog(Clone)/Panel/Text"));
         Assert.False(Player.Current.IsOrderPending(Item("Neon_Sign")));
-        TestGame.AssertNoErrors();
     }
 
     [Fact]
@@ -116,7 +113,6 @@ public class EditShopTests
         TestGame.Wait(1);
         Assert.NotNull(TestGame.Find(Card + "/Unpack"));
         Assert.Null(TestGame.Find(Truck).GetComponent<DeliveryTruckButton>().GetOrder());
-        TestGame.AssertNoErrors();
     }
 
     [Fact]
@@ -131,7 +127,6 @@ public class EditShopTests
 
         Assert.False(Player.Current.IsOrderPending(Item("Hat_Stand")));
         Assert.Equal(70, Player.Current.GetDiamonds());
-        TestGame.AssertNoErrors();
     }
 
     [Fact]
@@ -157,7 +152,6 @@ public class EditShopTests
         Assert.Equal(60, Player.Current.GetDiamonds());
         TestGame.Tap(Card + "/Purchase/Buy");
         Assert.True(Player.Current.IsOrderPending(Item("Marble_Floor")));
-        TestGame.AssertNoErrors();
     }
 
     [Fact]
@@ -176,13 +170,12 @@ public class EditShopTests
 
         TestGame.Tap(UI + "DoneEditShopButton");
         TestGame.Tap(UI + "BackButton");
-        TestGame.WaitUntil(() => SceneManager.GetActiveScene().name == "MapScene");
+        TestGame.WaitForScene("MapScene");
         Game.Current.LoadScene("Victoria", false);
         TestGame.WaitUntil(() => Level.Current != null && Level.Current.GetGameState() == GameState.FreeWalk);
         shelf = GameObject.Find("ShelfPlacement").GetComponent<Placement>();
         Assert.Equal("Sneaker_Rack(Clone)", shelf.PlacementSpots[1].StoreObject.name);
         Assert.Equal(customers + 2, Level.LevelStats.CustomersToSpawn);
-        TestGame.AssertNoErrors();
     }
 
     [Fact]
@@ -214,6 +207,5 @@ public class EditShopTests
         TestGame.WaitUntil(() => Level.Current.GetGameState() == GameState.FreeWalk, 5);
         Assert.Null(TestGame.Find(Package));
         Assert.True(Hero.Current.gameObject.activeSelf);
-        TestGame.AssertNoErrors();
     }
 }

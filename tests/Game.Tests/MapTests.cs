@@ -4,9 +4,9 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Analytics;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 public class MapTests
 {
@@ -28,18 +28,11 @@ public class MapTests
     static PlayerData Data { get { return Player.Current.GetPlayerData(); } }
     static int Coins { get { return Player.Current.GetCoins(); } }
     static int Diamonds { get { return Player.Current.GetDiamonds(); } }
-    static Analytics.RecordedEvent Sent(string name) { return Analytics.Events.LastOrDefault(e => e.Name == name); }
-    static GameObject Find(string path) { return TestGame.Find(path); }
-    static void Tap(string path) { TestGame.Tap(path); }
-    static void WaitForScene(string name) { TestGame.WaitUntil(() => SceneManager.GetActiveScene().name == name, 5); }
 
     [Fact]
     public void MapShowsNewsAndLoadsATappedStore()
     {
-        string settings = Path.Combine(TestGame.NewDataDir(), "remote.json");
-        File.WriteAllText(settings, "{\"NewsMessage\":\"Summer sale in every shop this week!\"}");
-        RemoteSettings.SettingsFile = settings;
-        try
+        WithRemoteSettings("{\"NewsMessage\":\"Summer sale in every shop this week!\"}", () =>
         {
             StartMap(d => d.PendingOrders.Add(new PendingOrder("Hat_Stand", "Victoria", 0)));
             Assert.NotNull(Find("MapUI/LocationPointers/LocationPointer(Clone)/Alert"));
@@ -51,9 +44,8 @@ public class MapTests
             Assert.Equal(GameValues.NewsMessage, Data.LastSeenNewsMessage);
             Tap(T + "OkayButton");
             Tap("Victoria");
-            WaitForScene("Victoria");
-        }
-        finally { RemoteSettings.SettingsFile = null; }
+            WaitForScene("Victoria", 5);
+        });
     }
 
     [Fact]
@@ -138,7 +130,7 @@ public class MapTests
         Assert.Equal(2, progress.StoryIndex);
         Assert.Equal("message", Sent("notification_scheduled").Parameters["type"]);
         Assert.Same(StoryDatabase.GetDatabase().Storylines[0].Messages[2].StoryAnimation, Game.Current.AnimationToPlayInLevel);
-        WaitForScene("Victoria");
+        WaitForScene("Victoria", 5);
     }
 
     [Fact]
@@ -185,14 +177,14 @@ public class MapTests
     {
         StartMap(d => d.TutorialsSeen.AddRange(TutorialDatabase.GetDatabase().Tutorials.Select(t => t.Tag)));
         Tap("Victoria");
-        WaitForScene("Victoria");
+        WaitForScene("Victoria", 5);
         var item = Resources.Load<PlacementItem>("ProductDatabase/Hat_Stand");
         string id = NotificationManager.AddDeliveryNotification(item);
         Game.Current.LoadScene("MapScene", false);
-        WaitForScene("MapScene");
+        WaitForScene("MapScene", 5);
         Assert.True(NPBinding.NotificationService.OpenNotification(id));
         Assert.Equal("delivery", Sent("notification_opened").Parameters["type"]);
-        WaitForScene("Victoria");
+        WaitForScene("Victoria", 5);
     }
 
     [Fact]

@@ -4,15 +4,13 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class ShiftTests
+public class ShiftTests : System.IDisposable
 {
+    public void Dispose() { TestGame.AssertNoErrors(); }
+
     static Level StartStore()
     {
-        TestGame.Start("Victoria");
-        // Tutorials pause the game until tapped away; these tests play as a player who has seen them.
-        foreach (Tutorial tutorial in TutorialDatabase.GetDatabase().Tutorials)
-            Player.Current.AddSeenTutorial(tutorial.Tag);
-        TestGame.WaitUntil(() => Level.Current != null && Level.Current.GetGameState() == GameState.FreeWalk, 5);
+        TestGame.EnterStore();
         // Customers go straight to the counter and order perfume only (the other stations have their own tests).
         Object.FindObjectOfType<SpawnStation>().NextStations.RemoveAll(s => !(s is OrderQueueStation));
         Object.FindObjectOfType<OrderQueueStation>().ProductPlaces = new[] { GameObject.Find("PerfumePlacement").GetComponent<Placement>() };
@@ -48,7 +46,6 @@ public class ShiftTests
         Assert.NotNull(TestGame.Find("InGameUICanvas(Clone)/LevelUI/StartShiftButton"));
         Assert.NotNull(GameUI.Current);
         Assert.NotNull(Tray.Main);
-        TestGame.AssertNoErrors();
     }
 
     [Fact]
@@ -65,7 +62,6 @@ public class ShiftTests
         TestGame.WaitUntil(() => customer.UnpaidItems.Count == 0);
         Assert.Equal(profit + paid, Level.LevelStats.Profit);
         TestGame.WaitUntil(() => customer == null);
-        TestGame.AssertNoErrors();
     }
 
     [Fact]
@@ -78,7 +74,6 @@ public class ShiftTests
         Assert.Contains("Angry!!!", TestGame.Logs);
         TestGame.WaitUntil(() => customer == null, 20);
         Assert.Equal(0, Level.LevelStats.Profit);
-        TestGame.AssertNoErrors();
     }
 
     [Fact]
@@ -101,7 +96,6 @@ public class ShiftTests
         Assert.Equal(1, Player.Current.GetPlayerData().LevelsFinished);
         Assert.Equal(2, Player.Current.GetPlayerLevel());
         TestGame.WaitUntil(() => Level.Current != level && Level.Current != null, 10);
-        TestGame.AssertNoErrors();
     }
 
     [Fact]
@@ -112,9 +106,8 @@ public class ShiftTests
         level.LevelEvents = new[] { level.LevelEvents.OfType<BlueMondayEvent>().Single() };
         TestGame.Tap("StartShiftButton");
         Assert.IsType<BlueMondayEvent>(level.LevelEvent);
-        Assert.Equal("Blue Monday", TestGame.Find("InGameUICanvas(Clone)/EventPopup/Title").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.Equal("Blue Monday", TestGame.Label("InGameUICanvas(Clone)/EventPopup/Title"));
         // (8 customers * 5 + quick 1 + combo 1 + mouse 3) = 45, times auto balance 0.9 and the event's 0.8: 32, not 40.
         Assert.Equal(new[] { 19, 26, 32 }, Level.LevelStats.StarScores);
-        TestGame.AssertNoErrors();
     }
 }

@@ -16,10 +16,19 @@ public class StartTests
     static void StartAndWaitForScene(string dataDir, string scene)
     {
         TestGame.Start(dataDir: dataDir);
-        TestGame.WaitUntil(() => Scene() == scene, 10);
+        TestGame.WaitForScene(scene);
     }
 
-    static bool Sent(string eventName) { return Analytics.Events.Any(e => e.Name == eventName); }
+    static bool Sent(string eventName) { return TestGame.Sent(eventName) != null; }
+
+    // Runs the test with the time server's requests sent to the given proxy.
+    static void WithProxy(string proxy, Action test)
+    {
+        string saved = Environment.GetEnvironmentVariable("http_proxy");
+        Environment.SetEnvironmentVariable("http_proxy", proxy);
+        try { test(); }
+        finally { Environment.SetEnvironmentVariable("http_proxy", saved); }
+    }
 
     [Theory]
     [InlineData(0, "Victoria", true)]
@@ -34,7 +43,7 @@ public class StartTests
         TestGame.Wait(0);
         Assert.True(Game.Current != null);
         Assert.Equal("SplashScene", Scene());
-        TestGame.WaitUntil(() => Scene() == scene, 10);
+        TestGame.WaitForScene(scene);
         TestGame.Wait(0.5f);
         Assert.Equal(intro, UnityEngine.Object.FindObjectOfType<LevelAnimation>() != null);
     }
@@ -106,10 +115,7 @@ public class StartTests
     [Fact]
     public void RemoteSettingsChangeGameValuesAndAreReported()
     {
-        string file = Path.Combine(TestGame.NewDataDir(), "remote.json");
-        File.WriteAllText(file, "{\"QuestEasyCoinRewards\": 350, \"BaseMoodDropSpeed\": 1.5}");
-        RemoteSettings.SettingsFile = file;
-        try
+        TestGame.WithRemoteSettings("{\"QuestEasyCoinRewards\": 350, \"BaseMoodDropSpeed\": 1.5}", () =>
         {
             Analytics.Events.Clear();
             TestGame.Start();
@@ -117,8 +123,7 @@ public class StartTests
             Assert.Equal(350, GameValues.QuestEasyCoinRewards);
             Assert.Equal(1.5f, GameValues.BaseMoodDropSpeed);
             Assert.Equal(8, GameValues.BaseCustomers);
-        }
-        finally { RemoteSettings.SettingsFile = null; }
+        });
     }
 
     [Fact]
@@ -136,7 +141,7 @@ public class StartTests
         TestGame.Wait(1.05f);
         Assert.Equal("Victoria", Scene());
         Assert.Equal(1f, fade.color.a, 2);
-        TestGame.WaitUntil(() => Scene() == "MapScene", 1);
+        TestGame.WaitForScene("MapScene", 1);
         TestGame.Wait(2);
         Assert.Equal(0f, fade.color.a);
     }
@@ -144,9 +149,7 @@ public class StartTests
     [Fact]
     public void ServerTimeFollowsTheTimeServerAndAClockOffIsReported()
     {
-        string proxy = Environment.GetEnvironmentVariable("http_proxy");
-        Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + TimeServer.Start(30));
-        try
+        WithProxy("http://127.0.0.1:" + TimeServer.Start(30), () =>
         {
             Analytics.Events.Clear();
             TestGame.Start();
@@ -154,16 +157,13 @@ public class StartTests
             Assert.True(Sent("time_hack"));
             long ahead = Game.Current.GetUnixTime() - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
             Assert.InRange(ahead, 29 * 60000L, 31 * 60000L);
-        }
-        finally { Environment.SetEnvironmentVariable("http_proxy", proxy); }
+        });
     }
 
     [Fact]
     public void WithNoTimeServerTheGameUsesTheDeviceClockAndStillReportsTheStart()
     {
-        string proxy = Environment.GetEnvironmentVariable("http_proxy");
-        Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:9");
-        try
+        WithProxy("http://127.0.0.1:9", () =>
         {
             Analytics.Events.Clear();
             TestGame.Start();
@@ -172,7 +172,6 @@ public class StartTests
             Assert.False(Game.Current.HasSyncedTime());
             Assert.InRange(Game.Current.GetUnixTime() - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), -5000L, 5000L);
             Assert.Single(Analytics.Events, e => e.Name == "app_opened");
-        }
-        finally { Environment.SetEnvironmentVariable("http_proxy", proxy); }
+        });
     }
 }

@@ -11,19 +11,9 @@ public class StationTests : IDisposable
 {
     public void Dispose() { TestGame.AssertNoErrors(); }
 
-    // The store before its shift, with every tutorial seen but the given ones.
-    static Level Enter(params string[] unseenTutorials)
-    {
-        TestGame.Start("Victoria");
-        foreach (Tutorial tutorial in TutorialDatabase.GetDatabase().Tutorials.Where(t => !unseenTutorials.Contains(t.Tag)))
-            Player.Current.AddSeenTutorial(tutorial.Tag);
-        TestGame.WaitUntil(() => Level.Current.GetGameState() == GameState.FreeWalk, 5);
-        return Level.Current;
-    }
-
     static Level StartShift(params string[] unseenTutorials)
     {
-        Enter(unseenTutorials);
+        TestGame.EnterStore(unseenTutorials);
         TestGame.Tap("StartShiftButton");
         return Level.Current;
     }
@@ -165,7 +155,7 @@ public class StationTests : IDisposable
     [Fact]
     public void InAMouseInfestationThreeMiceHideAndAFoundOnePays()
     {
-        Level level = Enter();
+        Level level = TestGame.EnterStore();
         Player.Current.GetPlayerData().LevelsFinished = 2;
         var infestation = level.LevelEvents.OfType<MouseInfestationEvent>().Single();
         level.LevelEvents = new LevelEvent[] { infestation };
@@ -182,7 +172,7 @@ public class StationTests : IDisposable
     [Fact]
     public void TheFittingRoomGetsDirtyAfterACustomerAndTheHeroCleansIt()
     {
-        Enter();
+        TestGame.EnterStore();
         var room = Station<FittingRoomStation>("FittingRoom");
         // Here the room's customer orders perfume, made with one tap, and the first customer goes to the room.
         SingleClickProduct perfume = Object.FindObjectsOfType<SingleClickProduct>().Single(p => p.GetType() == typeof(SingleClickProduct));

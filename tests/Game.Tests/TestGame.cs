@@ -2,8 +2,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
+using UnityEngine.Analytics;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -26,6 +29,16 @@ public static class TestGame
         return dataDir;
     }
 
+    /// <summary>The store before its shift, with every tutorial seen but the given ones (their dialogs pause the game).</summary>
+    public static Level EnterStore(params string[] unseenTutorials)
+    {
+        Start("Victoria");
+        foreach (Tutorial tutorial in TutorialDatabase.GetDatabase().Tutorials.Where(t => !unseenTutorials.Contains(t.Tag)))
+            Player.Current.AddSeenTutorial(tutorial.Tag);
+        WaitUntil(() => Level.Current.GetGameState() == GameState.FreeWalk, 5);
+        return Level.Current;
+    }
+
     public static string NewDataDir()
     {
         string dir = Path.Combine(Path.GetTempPath(), "shop-test-" + Guid.NewGuid().ToString("N"));
@@ -39,6 +52,19 @@ public static class TestGame
         using (var stream = File.Create(Path.Combine(dataDir, "PlayerProfile.sav")))
             new BinaryFormatter().Serialize(stream, data);
     }
+
+    /// <summary>Runs the test with the remote settings that the game reads at its start.</summary>
+    public static void WithRemoteSettings(string json, Action test)
+    {
+        string file = Path.Combine(NewDataDir(), "remote.json");
+        File.WriteAllText(file, json);
+        RemoteSettings.SettingsFile = file;
+        try { test(); }
+        finally { RemoteSettings.SettingsFile = null; }
+    }
+
+    /// <summary>The last analytics event of that name, or null.</summary>
+    public static Analytics.RecordedEvent Sent(string name) { return Analytics.Events.LastOrDefault(e => e.Name == name); }
 
     /// <summary>The text of the Text at the path.</summary>
     public static string Label(string path) { return Find(path).GetComponent<Text>().text; }
@@ -55,6 +81,8 @@ public static class TestGame
             EngineHost.Step();
         }
     }
+
+    public static void WaitForScene(string name, float seconds = 10) { WaitUntil(() => SceneManager.GetActiveScene().name == name, seconds); }
 
     public static GameObject Find(string path) { return GameHost.Find(path); }
 

@@ -22,7 +22,7 @@ namespace Cinemachine.Timeline
             for (int i = 0; i < playable.GetInputCount(); i++)
             {
                 if (playable.GetInputWeight(i) <= 0f) continue;
-                var shotCamera = CinemachineShot.CameraOf(playable.GetInput(i).node == null ? null : playable.GetInput(i).node.behaviour);
+                var shotCamera = CinemachineShot.CameraOf(playable.GetInput(i));
                 if (shotCamera != null) camera = shotCamera;
             }
             if (camera != null) m_OverrideId = m_Brain.SetCameraOverride(m_OverrideId, camera);

@@ -11,35 +11,20 @@ namespace Cinemachine.Timeline
     {
         public ExposedReference<CinemachineVirtualCameraBase> VirtualCamera;
 
-        // CinemachineShotPlayable is an internal class of the game's assembly (src/Cinemachine), so it is found by name.
-        static FieldInfo s_CameraField;
-
-        static FieldInfo CameraField
-        {
-            get
-            {
-                if (s_CameraField != null) return s_CameraField;
-                foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
-                {
-                    var type = assembly.GetType("Cinemachine.Timeline.CinemachineShotPlayable");
-                    if (type != null) return s_CameraField = type.GetField("VirtualCamera");
-                }
-                throw new InvalidOperationException("Cinemachine.Timeline.CinemachineShotPlayable is not loaded");
-            }
-        }
+        // CinemachineShotPlayable is internal to the game's assembly (src/Cinemachine), which this one cannot reference.
+        static readonly FieldInfo s_CameraField = Type.GetType("Cinemachine.Timeline.CinemachineShotPlayable, Game", true).GetField("VirtualCamera");
 
         public override Playable CreatePlayable(PlayableGraph graph, GameObject owner)
         {
-            var playable = Playable.CreateScript(graph, CameraField.DeclaringType);
-            CameraField.SetValue(playable.node.behaviour, VirtualCamera.Resolve(graph.GetResolver()));
+            var playable = Playable.CreateScript(graph, s_CameraField.DeclaringType);
+            s_CameraField.SetValue(playable.node.behaviour, VirtualCamera.Resolve(graph.GetResolver()));
             return playable;
         }
 
-        // The virtual camera of a shot's behaviour (null for another behaviour).
-        internal static CinemachineVirtualCameraBase CameraOf(PlayableBehaviour behaviour)
+        // The virtual camera of a shot's playable (the CinemachineTrack holds only shots).
+        internal static CinemachineVirtualCameraBase CameraOf(Playable shot)
         {
-            if (behaviour == null || behaviour.GetType() != CameraField.DeclaringType) return null;
-            return (CinemachineVirtualCameraBase)CameraField.GetValue(behaviour);
+            return (CinemachineVirtualCameraBase)s_CameraField.GetValue(shot.node.behaviour);
         }
     }
 }

@@ -12,21 +12,18 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public sealed class HeaderAttribute : Attribute
     {
-        readonly string m_Header;
-        public HeaderAttribute(string header) { m_Header = header; }
+        public HeaderAttribute(string header) { }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class AddComponentMenu : Attribute
     {
-        readonly string m_MenuName;
-        public AddComponentMenu(string menuName) { m_MenuName = menuName; }
+        public AddComponentMenu(string menuName) { }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        readonly Type m_Type;
-        public RequireComponent(Type requiredComponent) { m_Type = requiredComponent; }
+        public RequireComponent(Type requiredComponent) { }
     }
 }

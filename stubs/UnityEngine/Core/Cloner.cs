@@ -11,11 +11,12 @@ namespace UnityEngine
     {
         static readonly Dictionary<Type, FieldInfo[]> s_Fields = new Dictionary<Type, FieldInfo[]>();
 
-        // parented: the call named a parent, so the clone keeps the original's local values under it.
-        internal static Object Instantiate(Object original, Transform parent, bool parented, Vector3? position, Quaternion rotation)
+        // Under a parent the clone keeps the original's local values.
+        internal static Object Instantiate(Object original, Transform parent, Vector3? position, Quaternion rotation)
         {
             if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-            if (Object.IsNull(parent)) { parent = null; parented = false; }
+            bool parented = !Object.IsNull(parent);
+            if (!parented) parent = null;
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject source = original as GameObject ?? (original as Component)?.m_GameObject;
             if (ReferenceEquals(source, null))
@@ -68,7 +69,7 @@ namespace UnityEngine
                 f.SetValue(target, CopyValue(f.GetValue(source), map));
         }
 
-        internal static FieldInfo[] SerializedFields(Type type)
+        static FieldInfo[] SerializedFields(Type type)
         {
             if (s_Fields.TryGetValue(type, out FieldInfo[] fields)) return fields;
             var list = new List<FieldInfo>();

@@ -180,11 +180,7 @@ namespace UnityEngine
 
     public class TextAsset : Object
     {
-        [SerializeField] string m_Text;
-
-        public TextAsset() : this("") { }
-
-        public TextAsset(string text) { m_Text = text; }
+        [SerializeField] string m_Text = "";
 
         public string text { get { return m_Text; } }
     }

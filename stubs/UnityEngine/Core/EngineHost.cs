@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -14,9 +13,6 @@ namespace UnityEngine
 
         // Seconds of simulated time per frame.
         public static float FrameStep = 1f / 30f;
-
-        // Unity logs an exception thrown by a script and goes on; set this to rethrow it instead.
-        public static bool ThrowExceptions;
 
         // Receives every log line as (kind, message), kind being "Log", "Error" or "Exception"; unset, lines go to the console.
         public static Action<string, string> LogWriter;
@@ -95,14 +91,12 @@ namespace UnityEngine
         }
 
         // Calls the named method (no parameters, any visibility) on every behaviour of an active object, as Unity's
-        // SendMessage; the host uses it for OnMouseDown/OnMouseUp. Returns whether any behaviour had the method.
-        public static bool SendMessage(GameObject target, string message)
+        // SendMessage; the host uses it for OnMouseDown/OnMouseUp.
+        public static void SendMessage(GameObject target, string message)
         {
-            if (Object.IsNull(target) || !target.activeInHierarchy) return false;
-            bool received = false;
+            if (Object.IsNull(target) || !target.activeInHierarchy) return;
             foreach (Component c in target.m_Components.ToArray())
-                if (c is Behaviour b && !b.m_Destroyed) received |= Send(b, message);
-            return received;
+                if (c is Behaviour b && !b.m_Destroyed) Send(b, message);
         }
 
         // The root objects of the loaded scenes, then those kept by DontDestroyOnLoad, in creation order.
@@ -198,11 +192,7 @@ namespace UnityEngine
         {
             foreach (Component c in go.m_Components.ToArray())
             {
-                if (c is Behaviour b && b.m_Running)
-                {
-                    b.m_Running = false;
-                    Send(b, "OnDisable");
-                }
+                if (c is Behaviour b) Disable(b);
                 if (c is MonoBehaviour mb) Coroutines.StopAll(mb);
             }
             foreach (Transform child in go.m_Transform.m_Children.ToArray())
@@ -214,11 +204,14 @@ namespace UnityEngine
             GameObject go = b.m_GameObject;
             if (ReferenceEquals(go, null) || !go.m_Live || b.m_Destroyed || !go.activeInHierarchy) return;
             if (b.m_Enabled) Wake(b);
-            else if (b.m_Running)
-            {
-                b.m_Running = false;
-                Send(b, "OnDisable");
-            }
+            else Disable(b);
+        }
+
+        static void Disable(Behaviour b)
+        {
+            if (!b.m_Running) return;
+            b.m_Running = false;
+            Send(b, "OnDisable");
         }
 
         internal static void OnParentChanged(GameObject go, bool wasActive)
@@ -308,11 +301,7 @@ namespace UnityEngine
         {
             if (c is Behaviour b && c.m_GameObject.m_Live)
             {
-                if (b.m_Running)
-                {
-                    b.m_Running = false;
-                    Send(b, "OnDisable");
-                }
+                Disable(b);
                 if (b.m_Awoken) Send(b, "OnDestroy");
             }
             if (c is MonoBehaviour mb) Coroutines.StopAll(mb);
@@ -336,26 +325,22 @@ namespace UnityEngine
             return found;
         }
 
-        internal static bool Send(Behaviour b, string message) { return Invoke(b, FindMessage(b.GetType(), message, 0), null); }
+        internal static void Send(Behaviour b, string message) { Invoke(b, FindMessage(b.GetType(), message, 0), null); }
 
-        internal static bool Send(Behaviour b, string message, object argument) { return Invoke(b, FindMessage(b.GetType(), message, 1), new[] { argument }); }
+        internal static void Send(Behaviour b, string message, object argument) { Invoke(b, FindMessage(b.GetType(), message, 1), new[] { argument }); }
 
-        static bool Invoke(Behaviour b, MethodInfo method, object[] args)
+        static void Invoke(Behaviour b, MethodInfo method, object[] args)
         {
-            if (method == null) return false;
+            if (method == null) return;
             try
             {
                 // A message written as a coroutine (IEnumerator Start) runs as one.
                 if (method.Invoke(b, args) is IEnumerator routine && b is MonoBehaviour mb) mb.StartCoroutine(routine);
             }
             catch (TargetInvocationException e) { ReportException(e.InnerException); }
-            return true;
         }
 
-        internal static void ReportException(Exception e)
-        {
-            if (ThrowExceptions) ExceptionDispatchInfo.Capture(e).Throw();
-            Debug.Write("Exception", e.ToString());
-        }
+        // Unity logs an exception thrown by a script and goes on.
+        internal static void ReportException(Exception e) { Debug.Write("Exception", e.ToString()); }
     }
 }

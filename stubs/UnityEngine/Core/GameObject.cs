@@ -108,9 +108,7 @@ namespace UnityEngine
         {
             var found = new List<Component>();
             if (activeInHierarchy) Collect(typeof(T), found, false);
-            var result = new T[found.Count];
-            for (int i = 0; i < result.Length; i++) result[i] = (T)(object)found[i];
-            return result;
+            return found.ConvertAll(c => (T)(object)c).ToArray();
         }
 
         void Collect(Type type, List<Component> found, bool firstOnly)

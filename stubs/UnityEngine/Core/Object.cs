@@ -65,23 +65,23 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Cloner.Instantiate(original, null, false, null, Quaternion.identity);
+            return (T)Cloner.Instantiate(original, null, null, Quaternion.identity);
         }
 
         // The clone keeps the original's local position, rotation and scale under the new parent.
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            return (T)Cloner.Instantiate(original, parent, true, null, Quaternion.identity);
+            return (T)Cloner.Instantiate(original, parent, null, Quaternion.identity);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return (T)Cloner.Instantiate(original, null, false, position, rotation);
+            return (T)Cloner.Instantiate(original, null, position, rotation);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
-            return (T)Cloner.Instantiate(original, parent, true, position, rotation);
+            return (T)Cloner.Instantiate(original, parent, position, rotation);
         }
 
         // Active objects of the loaded scenes only (no prefab templates, no inactive objects).

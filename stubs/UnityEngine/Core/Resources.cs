@@ -11,11 +11,10 @@
 // COMPONENT = {"type":"Image","fields":{...}}   a "Transform" or "RectTransform" entry sets the object's own transform
 // "fields" sets members by name: a field (public or [SerializeField], in any base class; "x" also finds "m_X") or a settable property.
 // Values:
-//   numbers, strings, true/false, null; an enum by its name ("Global", flags "A, B") or number
-//   a struct (Vector2/3/4, Quaternion, Color, Rect, Keyframe...): an array, given to the constructor taking that many numbers
-//     ([1,0,0] is a Color with alpha 1) or else to the fields in order, [x,y,z] for a Quaternion being Euler angles;
-//     or an object of fields {"x":1,"y":2}
-//   a list or array: [...]; a [Serializable] class: {"Field":value,...}; a subclass of the field's class: {"type":"Name","fields":{...}}
+//   numbers, strings, true/false, null; an enum by its name ("Global", flags "A, B")
+//   a struct (Vector2/3/4, Quaternion, Color...): an array, given to the constructor taking that many numbers
+//     ([1,0,0] is a Color with alpha 1), [x,y,z] for a Quaternion being Euler angles; or an object of fields {"x":1,"y":2}
+//   a list or array: [...]; a [Serializable] class: {"Field":value,...}
 //   a reference to an Object:
 //     {"ref":"Child/Grandchild"}                the GameObject at that path below the prefab's root ("" is the root);
 //                                               with "component":"Image" that component of it
@@ -25,10 +24,10 @@
 //                                               Material...), one object per type and name
 //     {"type":"DemandEffect","fields":{...}}    an asset written in place (such as the ScriptableObjects of a list)
 //   a UnityEvent (such as Button's "onClick"): its persistent calls, as the inspector stores them:
-//     [{"target":"Path","component":"GameUI","method":"OnStartShiftClick","arg":VALUE}, ...]
-//     target: a path as in "ref" (or a reference object); component: optional, else the GameObject itself;
-//     arg: optional, a number, string, bool or reference passed to the method's one parameter
-// Types are named by simple name (the game's classes in the global namespace, the stand-ins in UnityEngine.*) or full name.
+//     [{"target":"Path","component":"GameUI","method":"OnStartShiftClick","arg":NUMBER}, ...]
+//     target: a path as in "ref"; component: the component of it whose method is called;
+//     arg: optional, a number passed to the method's one parameter
+// Types are named by simple name (the game's classes in the global namespace first, then the stand-ins in UnityEngine.*).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -181,11 +180,9 @@ namespace UnityEngine
                 if (v.ValueKind == JsonValueKind.Null) return type.IsValueType ? Activator.CreateInstance(type) : null;
                 if (typeof(Object).IsAssignableFrom(type)) return Reference(v, type);
                 if (typeof(UnityEventBase).IsAssignableFrom(type) && v.ValueKind == JsonValueKind.Array) return Event(v, type);
-                if (type == typeof(object)) return Loose(v);
-                if (type == typeof(string)) return v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText();
+                if (type == typeof(string)) return v.GetString();
                 if (type == typeof(bool)) return v.GetBoolean();
-                if (type.IsEnum)
-                    return v.ValueKind == JsonValueKind.String ? Enum.Parse(type, v.GetString(), true) : Enum.ToObject(type, v.GetInt64());
+                if (type.IsEnum) return Enum.Parse(type, v.GetString());
                 if (type.IsPrimitive) return Convert.ChangeType(Number(v), type, CultureInfo.InvariantCulture);
                 if (type.IsArray)
                 {
@@ -203,51 +200,37 @@ namespace UnityEngine
                     return list;
                 }
                 if (type.IsValueType) return Struct(v, type);
-                if (v.ValueKind == JsonValueKind.Object && v.TryGetProperty("type", out _) && v.TryGetProperty("fields", out _)) return Typed(v, type);
                 object instance = Cloner.CreateInstance(type);
                 Fill(instance, v);
                 return instance;
             }
 
-            static object Number(JsonElement v)
-            {
-                if (v.ValueKind == JsonValueKind.String) return v.GetString();
-                return v.TryGetInt64(out long l) ? l : (object)v.GetDouble();
-            }
+            static object Number(JsonElement v) { return v.TryGetInt64(out long l) ? l : (object)v.GetDouble(); }
 
             object Struct(JsonElement v, Type type)
             {
                 if (v.ValueKind == JsonValueKind.Array)
                 {
-                    JsonElement[] items = v.EnumerateArray().ToArray();
-                    if (items.All(i => i.ValueKind == JsonValueKind.Number))
-                    {
-                        float[] numbers = items.Select(i => (float)i.GetDouble()).ToArray();
-                        if (type == typeof(Quaternion) && numbers.Length == 3) return Quaternion.Euler(numbers[0], numbers[1], numbers[2]);
-                        ConstructorInfo ctor = type.GetConstructor(Enumerable.Repeat(typeof(float), numbers.Length).ToArray());
-                        if (ctor != null) return ctor.Invoke(numbers.Cast<object>().ToArray());
-                    }
-                    object filled = Activator.CreateInstance(type);
-                    FieldInfo[] fields = Cloner.SerializedFields(type);
-                    if (items.Length > fields.Length) throw Error(type.Name + " has only " + fields.Length + " fields");
-                    for (int i = 0; i < items.Length; i++) fields[i].SetValue(filled, Value(items[i], fields[i].FieldType));
-                    return filled;
+                    float[] numbers = v.EnumerateArray().Select(i => (float)i.GetDouble()).ToArray();
+                    if (type == typeof(Quaternion) && numbers.Length == 3) return Quaternion.Euler(numbers[0], numbers[1], numbers[2]);
+                    ConstructorInfo ctor = type.GetConstructor(Enumerable.Repeat(typeof(float), numbers.Length).ToArray());
+                    return ctor?.Invoke(numbers.Cast<object>().ToArray()) ?? throw Error(type.Name + " has no constructor of " + numbers.Length + " numbers");
                 }
                 object boxed = Activator.CreateInstance(type);
                 Fill(boxed, v);
                 return boxed;
             }
 
-            // {"type":"Name","fields":{...}}: an instance of that type (an asset or a plain class) made in place.
-            object Typed(JsonElement v, Type declared)
+            // {"type":"Name","fields":{...}}: an asset of that type made in place, named after its type.
+            Object Typed(JsonElement v, Type declared)
             {
                 Type type = ResolveType(v.GetProperty("type").GetString());
                 if (!declared.IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))
                     throw Error(type.Name + " cannot be written in place for a " + declared.Name);
-                object instance = Cloner.CreateInstance(type);
-                if (instance is Object o) o.m_Name = v.TryGetProperty("name", out JsonElement name) ? name.GetString() : type.Name;
-                Fill(instance, v.GetProperty("fields"));
-                return instance;
+                var asset = (Object)Cloner.CreateInstance(type);
+                asset.m_Name = type.Name;
+                Fill(asset, v.GetProperty("fields"));
+                return asset;
             }
 
             Object Reference(JsonElement v, Type type)
@@ -272,7 +255,7 @@ namespace UnityEngine
                 {
                     Type art = ResolveType(placeholder.GetString());
                     if (!type.IsAssignableFrom(art)) throw Error("a " + art.Name + " placeholder cannot go in a " + type.Name);
-                    string name = v.TryGetProperty("name", out JsonElement n) ? n.GetString() : art.Name;
+                    string name = v.GetProperty("name").GetString();
                     if (!s_Placeholders.TryGetValue((art, name), out Object blank))
                     {
                         blank = (Object)Cloner.CreateInstance(art);
@@ -281,7 +264,7 @@ namespace UnityEngine
                     }
                     return blank;
                 }
-                if (v.TryGetProperty("type", out _)) return (Object)Typed(v, type);
+                if (v.TryGetProperty("type", out _)) return Typed(v, type);
                 throw Error("unknown reference " + v.GetRawText());
             }
 
@@ -290,7 +273,6 @@ namespace UnityEngine
                 if (type.IsInstanceOfType(o)) return o;
                 if (o is GameObject go && typeof(Component).IsAssignableFrom(type))
                     return go.GetComponent(type) ?? throw Error(go.name + " has no " + type.Name);
-                if (o is Component c && type == typeof(GameObject)) return c.gameObject;
                 throw Error(o.name + " is not a " + type.Name);
             }
 
@@ -303,7 +285,7 @@ namespace UnityEngine
             {
                 if (ReferenceEquals(m_Root, null)) throw Error("\"ref\" is only for prefabs");
                 Transform t = m_Root.m_Transform;
-                if (path.Length > 0 && path != ".")
+                if (path.Length > 0)
                     foreach (string part in path.Split('/'))
                         t = t.m_Children.FirstOrDefault(c => c.m_GameObject.m_Name == part) ?? throw Error("no object '" + path + "' in the prefab");
                 return t.m_GameObject;
@@ -315,28 +297,11 @@ namespace UnityEngine
                 var unityEvent = (UnityEventBase)Cloner.CreateInstance(type);
                 foreach (JsonElement call in v.EnumerateArray())
                 {
-                    JsonElement target = call.GetProperty("target");
-                    Object receiver = target.ValueKind == JsonValueKind.String ? FindInPrefab(target.GetString()) : Reference(target, typeof(Object));
-                    if (call.TryGetProperty("component", out JsonElement component))
-                        receiver = GetComponent(receiver as GameObject ?? ((Component)receiver).gameObject, component.GetString());
-                    object argument = call.TryGetProperty("arg", out JsonElement arg) ? Loose(arg) : null;
+                    Component receiver = GetComponent(FindInPrefab(call.GetProperty("target").GetString()), call.GetProperty("component").GetString());
+                    object argument = call.TryGetProperty("arg", out JsonElement arg) ? Number(arg) : null;
                     unityEvent.AddPersistentCall(receiver, call.GetProperty("method").GetString(), argument);
                 }
                 return unityEvent;
-            }
-
-            object Loose(JsonElement v)
-            {
-                switch (v.ValueKind)
-                {
-                    case JsonValueKind.String: return v.GetString();
-                    case JsonValueKind.Number: return Number(v);
-                    case JsonValueKind.True: return true;
-                    case JsonValueKind.False: return false;
-                    case JsonValueKind.Null: return null;
-                    case JsonValueKind.Object: return Reference(v, typeof(Object));
-                    default: throw Error("unexpected value " + v.GetRawText());
-                }
             }
 
             Type ResolveType(string name)
@@ -345,8 +310,8 @@ namespace UnityEngine
             }
         }
 
-        // By full name, else by simple name among the stand-ins and the assemblies that use them (the game's global
-        // namespace first, then UnityEngine.*).
+        // By simple name among the stand-ins and the assemblies that use them (the game's global namespace first,
+        // then UnityEngine.*).
         static Type ResolveType(string name)
         {
             Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
@@ -363,17 +328,13 @@ namespace UnityEngine
                     catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
                     foreach (Type t in types)
                     {
-                        foreach (string key in new[] { t.Name, t.FullName })
-                        {
-                            if (!s_Types.TryGetValue(key, out List<Type> list)) s_Types[key] = list = new List<Type>();
-                            list.Add(t);
-                        }
+                        if (!s_Types.TryGetValue(t.Name, out List<Type> list)) s_Types[t.Name] = list = new List<Type>();
+                        list.Add(t);
                     }
                 }
             }
             if (!s_Types.TryGetValue(name, out List<Type> candidates)) return null;
-            return candidates.FirstOrDefault(t => t.FullName == name)
-                ?? candidates.FirstOrDefault(t => t.Namespace == null)
+            return candidates.FirstOrDefault(t => t.Namespace == null)
                 ?? candidates.FirstOrDefault(t => t.Namespace.StartsWith("UnityEngine", StringComparison.Ordinal))
                 ?? candidates[0];
         }

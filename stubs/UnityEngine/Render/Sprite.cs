@@ -8,10 +8,9 @@ namespace UnityEngine
         public Rect rect = new Rect(0, 0, 100, 100);
         // In pixels from the rectangle's bottom-left corner, as Unity keeps it.
         public Vector2 pivot = new Vector2(50, 50);
-        public float pixelsPerUnit = 100;
 
         /// <summary>
-        /// The sprite's box in its own units (pixels over pixels per unit), centred relative to the
+        /// The sprite's box in its own units (Unity's default 100 pixels per unit), centred relative to the
         /// pivot; flat, so its depth is zero.
         /// </summary>
         public Bounds bounds
@@ -19,7 +18,7 @@ namespace UnityEngine
             get
             {
                 Vector2 size = rect.size;
-                float unit = 1f / pixelsPerUnit;
+                const float unit = 0.01f;
                 return new Bounds(new Vector3((size.x * 0.5f - pivot.x) * unit, (size.y * 0.5f - pivot.y) * unit, 0),
                     new Vector3(size.x * unit, size.y * unit, 0));
             }

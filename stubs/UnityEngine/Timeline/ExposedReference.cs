@@ -11,19 +11,13 @@ namespace UnityEngine
     [Serializable]
     public struct ExposedReference<T> where T : Object
     {
-        // The name under which the director keeps the object; defaultValue is used when the director has none.
+        // The name under which the director keeps the object.
         public string exposedName;
-        public Object defaultValue;
 
+        // null when the director keeps nothing under the name.
         public T Resolve(IExposedPropertyTable resolver)
         {
-            if (resolver != null && !string.IsNullOrEmpty(exposedName))
-            {
-                bool valid;
-                var value = resolver.GetReferenceValue(exposedName, out valid);
-                if (valid) return value as T;
-            }
-            return defaultValue as T;
+            return resolver?.GetReferenceValue(exposedName, out _) as T;
         }
     }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine.Playables
     public class PlayableDirector : Behaviour, IExposedPropertyTable
     {
         public PlayableAsset playableAsset;
-        public bool playOnAwake = true;
 
         // Track bindings (key: the track, value: the bound object) and exposed references, as parallel lists.
         [SerializeField] List<Object> m_BindingKeys = new List<Object>();
@@ -23,9 +22,10 @@ namespace UnityEngine.Playables
         public double time { get { return m_Time; } }
         public PlayState state { get { return m_State; } }
 
+        // Plays on Awake (Unity's playOnAwake default).
         void Awake()
         {
-            if (playOnAwake) Play();
+            Play();
         }
 
         // Builds the graph from the timeline (each track's mixer and each clip's playable) and starts it.

@@ -36,7 +36,6 @@ namespace UnityEngine.Timeline
                 if (clip != null && clip.asset is PlayableAsset) clips.Add(clip);
             }
             var runtime = new RuntimeTrack { track = track, mixer = track.CreateTrackMixer(graph, owner, clips.Count) };
-            if (runtime.mixer.node == null) runtime.mixer = Playable.Create(graph, clips.Count);
             root.node.Connect(root.GetInputCount(), runtime.mixer.node);
             for (int i = 0; i < clips.Count; i++)
             {

@@ -59,11 +59,9 @@ namespace UnityEngine.EventSystems
         {
             var handlers = new List<T>();
             if (go == null || !go.activeInHierarchy) return handlers;
-            foreach (Component c in go.GetComponentsInChildren<Component>())
+            foreach (T handler in go.GetComponents<T>())
             {
-                if (c.gameObject != go || !(c is T handler)) continue;
-                if (c is Behaviour b && !b.enabled) continue;
-                handlers.Add(handler);
+                if (!(handler is Behaviour b) || b.enabled) handlers.Add(handler);
             }
             return handlers;
         }

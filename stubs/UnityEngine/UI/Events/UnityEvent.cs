@@ -7,7 +7,7 @@
 //       without parameters, else the single argument (int/float/double/bool/string/enum name or value/
 //       UnityEngine.Object; numbers and strings are converted to the parameter type). Throws
 //       MissingMethodException when no such method exists.
-//   event.PersistentCalls  (List<PersistentCall>, field m_PersistentCalls, [SerializeField])
+//   The calls are kept in the [SerializeField] list m_PersistentCalls.
 //       PersistentCall is [Serializable] with public fields Target, MethodName, Argument, so a reflective
 //       field copy carries it to a clone and retargets Target to the clone's copy. Runtime listeners are
 //       [NonSerialized] and are not copied, as in Unity.
@@ -41,21 +41,19 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
-        [SerializeField] internal List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
-
-        internal List<PersistentCall> PersistentCalls => m_PersistentCalls ?? (m_PersistentCalls = new List<PersistentCall>());
+        [SerializeField] private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
         internal void AddPersistentCall(UnityEngine.Object target, string methodName, object argument)
         {
             if (target == null) throw new ArgumentNullException(nameof(target));
             if (FindMethod(target.GetType(), methodName, argument, out _) == null)
                 throw new MissingMethodException(target.GetType().Name, methodName);
-            PersistentCalls.Add(new PersistentCall { Target = target, MethodName = methodName, Argument = argument });
+            m_PersistentCalls.Add(new PersistentCall { Target = target, MethodName = methodName, Argument = argument });
         }
 
         protected void InvokePersistentCalls()
         {
-            foreach (PersistentCall call in PersistentCalls.ToArray()) call.Invoke();
+            foreach (PersistentCall call in m_PersistentCalls.ToArray()) call.Invoke();
         }
 
         // Finds an instance method named name on type or a base type taking no parameter (argument null)
