@@ -46,9 +46,9 @@ public static class GameHost
             switch (words[0])
             {
                 case "wait": Wait(Number(words, 1, 1)); break;
-                case "tap": Tap(Require(words[1])); break;
-                case "drag": Drag(Require(words[1]), new Vector2(Number(words, 2, 0), Number(words, 3, 0))); break;
-                case "rub": Rub(Require(words[1]), Number(words, 2, 1)); break;
+                case "tap": Tap(Require(PathOf(words, 0))); break;
+                case "drag": Drag(Require(PathOf(words, 2)), new Vector2(Number(words, words.Length - 2, 0), Number(words, words.Length - 1, 0))); break;
+                case "rub": Rub(Require(PathOf(words, words.Length > 2 ? 1 : 0)), words.Length > 2 ? Number(words, words.Length - 1, 1) : 1); break;
                 case "key": EngineHost.SetKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); Wait(0); break;
                 case "show": Console.Write(Show()); break;
                 case "time": Console.WriteLine(ServerTime()); break;
@@ -70,6 +70,12 @@ public static class GameHost
     static float Number(string[] words, int index, float fallback)
     {
         return words.Length > index ? float.Parse(words[index], CultureInfo.InvariantCulture) : fallback;
+    }
+
+    /// <summary>The path that follows the command word, spaces and all, before the given number of trailing arguments.</summary>
+    static string PathOf(string[] words, int trailing)
+    {
+        return string.Join(" ", words, 1, Math.Max(1, words.Length - 1 - trailing));
     }
 
     static GameObject Require(string path)

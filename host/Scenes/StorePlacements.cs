@@ -10,8 +10,9 @@ public static class StorePlacements
     {
         var placements = new GameObject("Placements");
 
-        Placement shelf = Add(placements, "ShelfPlacement", "Shelves", new Vector3(-2, 0, 2), "Sneaker_Rack", "Hat_Stand");
-        shelf.PlacementSpots = new[] { Spot(new Vector3(0, 0, 0), "Basic_Shelf", null), Spot(new Vector3(1.5f, 0, 0), null, null) };
+        // The shoe shelves, named as the first shop edit's tutorials look for them; the free default item has a card too.
+        Placement shelf = Add(placements, "Shoe Placement", "Shelves", new Vector3(-2, 0, 2), "BridaBex", "Hat_Stand", "Victoria_Sneakers_Laces");
+        shelf.PlacementSpots = new[] { Spot(new Vector3(0, 0, 0), "Victoria_Sneakers_Laces", null), Spot(new Vector3(1.5f, 0, 0), null, null) };
 
         GameObject floor = Part("Floor", placements.transform, Vector3.zero, typeof(Renderer));
         floor.GetComponent<Renderer>().material = new Material { name = "Floor" };

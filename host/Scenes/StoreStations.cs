@@ -20,7 +20,7 @@ public static class StoreStations
         var placement = Part("Station Placement", null, new Vector3(0, 0, 5)).AddComponent<Placement>();
         placement.PlacementName = "Stations";
         placement.EditButtonIcon = Icon("edit_stations");
-        placement.PurchasableItems = new List<PlacementItem>();
+        placement.PurchasableItems = new List<PlacementItem> { PlacementItem.LoadFromDatabase("Perfume_Counter") };   // a station for any spot
         placement.PlacementSpots = Array.ConvertAll(stations, s => new PlacementSpot { Location = s.transform.position - placement.transform.position, StoreObject = s });
         store.OrderPlacements.Add(placement);
 
