@@ -75,7 +75,8 @@ public static class StoreStations
         return go;
     }
 
-    // A gesture product: ring the bell (tap), slide the lace (drag on its scrollbar) and rub the shoe (polish).
+    // A gesture product: ring the bell (tap it or its button), slide the lace (drag on its scrollbar) and rub the shoe (polish,
+    // its indicator filling up).
     static GameObject ShoeShine(Transform canvas)
     {
         GameObject go = Station("ShoeShine", new Vector3(-1, 0, 5.5f), new Vector3(1.6f, 0.8f, 1));
@@ -87,6 +88,8 @@ public static class StoreStations
 
         var bell = Gesture<TapGesture>(Part("Bell", go.transform, new Vector3(-0.6f, 1, 0), typeof(BoxCollider)));
         bell.GetComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+        bell.ButtonPrefab = Resources.Load<GameObject>("UI/TapButton");
+        bell.ButtonDelay = 1;
         var lace = Gesture<DragGesture>(Part("Lace", go.transform, new Vector3(0, 0.9f, 0)));
         lace.Scrollbar = Slider(canvas, "LaceSlider", out lace.FillImage);
         lace.AttachedTransform = lace.transform;
@@ -96,6 +99,8 @@ public static class StoreStations
         shoe.GetComponent<Renderer>().material = new Material { name = "shoe_dirt" };
         shoe.DirtyMaterialObject = shoe.gameObject;
         shoe.PolishAmount = 4;
+        shoe.IndicatorPrefab = Resources.Load<GameObject>("UI/PolishIndicator");
+        shoe.IndicatorText = "Rub!";
         product.Gestures = new Gesture[] { bell, lace, shoe };
         return go;
     }

@@ -27,6 +27,7 @@ public class StationTests : IDisposable
     static void Drag(string path, float dx) { GameHost.Drag(TestGame.Find(path), new Vector2(dx, 0)); }
 
     const string Clock = "ClockTimer(Clone)";
+    const string TapButton = "TapButton(Clone)", Indicator = "InGameUICanvas(Clone)/StockIndicatorParent/PolishIndicator(Clone)";
 
     [Fact]
     public void TheTimedProductGivesTheShirtOnlyInsideTheClockWindow()
@@ -73,13 +74,20 @@ public class StationTests : IDisposable
         var shine = Station<GestureProduct>("ShoeShine");
         TestGame.Tap("ShoeShine");
         TestGame.WaitUntil(() => shine.InMinigame);
-        TestGame.Wait(2);                      // the camera settles
-        TestGame.Tap("ShoeShine/Bell");
+        Transform button = TestGame.Find(TapButton).transform;
+        Assert.Equal(Vector3.zero, button.localScale);
+        TestGame.Wait(2);                      // the camera settles; the button grows in after its 1 s delay
+        Assert.Equal(new Vector3(1, 1, 1), button.localScale);
+        TestGame.Tap(TapButton);
+        Assert.True(Station<TapGesture>("ShoeShine/Bell").Completed);
         Drag("LaceSlider", 500);
+        Assert.Equal("Rub!", TestGame.Label(Indicator + "/Text"));
         GameHost.Rub(TestGame.Find("ShoeShine/Shoe"), 2);
         Idle();
         Assert.True(OnTray(shine));
         Assert.False(shine.InMinigame);
+        Assert.Null(TestGame.Find(TapButton));
+        Assert.Null(TestGame.Find(Indicator));
     }
 
     [Fact]
