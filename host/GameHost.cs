@@ -222,7 +222,8 @@ public static class GameHost
         Image image = node.GetComponent<Image>();   // a picture the player reads, e.g. the products an order balloon asks for
         text.AppendLine(indent + node.name + (label != null && label.enabled && !string.IsNullOrEmpty(label.text) ? " \"" + label.text + "\"" : "")
             + (image != null && image.enabled && image.sprite != null ? " [" + image.sprite.name + "]" : ""));
-        foreach (Transform child in Children(node).Where(c => c.gameObject.activeSelf))
+        // An object scaled to nothing (a button that grows in after a delay) is not on screen yet.
+        foreach (Transform child in Children(node).Where(c => c.gameObject.activeSelf && c.localScale != Vector3.zero))
             ShowTree(child, indent + "  ", text);
     }
 
