@@ -20,7 +20,8 @@ public static class GameHost
         EngineHost.PersistentDataPath = dataDir;
         EngineHost.IsDevelopmentBuild = development;
         EngineHost.RegisterScene(FirstScene, SplashSceneBuilder.Build);
-        EngineHost.RegisterScene("Victoria", StoreSceneBuilder.Build);
+        EngineHost.RegisterScene("Victoria", () => StoreSceneBuilder.Build(true));
+        EngineHost.RegisterScene("VictoriaStory", () => StoreSceneBuilder.Build(false));
         EngineHost.RegisterScene("MapScene", MapSceneBuilder.Build);
     }
 

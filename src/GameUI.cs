@@ -231,7 +231,7 @@ public class GameUI : MonoBehaviour
         {
             LevelNameText.text = Level.Current.LevelName.ToUpper();
 
-            CustomerCountIcon.GetComponentInChildren<Text>().text = Level.LevelStats.CustomersToSpawn.ToString();
+            CustomerCountIcon.GetComponentInChildren<Text>(true).text = Level.LevelStats.CustomersToSpawn.ToString();
 
             SetStars();
         }
@@ -330,7 +330,7 @@ public class GameUI : MonoBehaviour
     /// </summary>
     public void OnPlamentItemChange()
     {
-        CustomerCountIcon.GetComponentInChildren<Text>().text = Level.LevelStats.CustomersToSpawn.ToString();
+        CustomerCountIcon.GetComponentInChildren<Text>(true).text = Level.LevelStats.CustomersToSpawn.ToString();
         SetStars();
     }
 

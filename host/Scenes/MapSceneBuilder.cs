@@ -40,11 +40,18 @@ public static class MapSceneBuilder
         map.StoryDialog = StoryDialog(ui);
         map.DailyRewardDialog = DailyRewardDialog(ui);
 
-        // The store on the map: tapping it (or its pointer) goes there.
-        var victoria = new GameObject("Victoria", typeof(BoxCollider), typeof(MapLocationButton));
-        victoria.GetComponent<BoxCollider>().size = new Vector3(4, 3, 4);
-        var location = victoria.GetComponent<MapLocationButton>();
-        location.SceneName = "Victoria";
+        // The store and its story location on the map: tapping one (or its pointer) goes there.
+        Location("Victoria", Vector3.zero);
+        Location("VictoriaStory", new Vector3(5, 0, 2));
+    }
+
+    static void Location(string scene, Vector3 position)
+    {
+        var go = new GameObject(scene, typeof(BoxCollider), typeof(MapLocationButton));
+        go.transform.position = position;
+        go.GetComponent<BoxCollider>().size = new Vector3(4, 3, 4);
+        var location = go.GetComponent<MapLocationButton>();
+        location.SceneName = scene;
         location.PointerOffset = new Vector3(0, 3, 0);
     }
 

@@ -1,6 +1,7 @@
 // Part of the store scene "Victoria": the scene dressing. A sale sign that turns to the camera, a poster wall
 // sorted by height, the wallpaper and a rug of random colour, the blur camera (Space), the main camera's
-// Cinemachine brain (the cutscenes' camera track binds it by name) and a camera switch at the back room door.
+// Cinemachine brain (the cutscenes' camera track binds it by name) and a camera switch at the back room door, with
+// the back room's floor behind it.
 using Cinemachine;
 using UnityEngine;
 using static ScenePart;
@@ -52,6 +53,12 @@ public static class StoreDressing
         var trigger = door.AddComponent<CameraSwitchTrigger>();
         trigger.VirtualCamera = backroomCamera.AddComponent<CinemachineVirtualCamera>();
         trigger.SwitchObject = store.Hero.gameObject;
+        // Where no shift runs (the story scene), a tap on the floor walks the hero there: from the hero's spot to
+        // the back room's floor the way leads through the door.
+        GameObject backroomFloor = Part("BackroomFloor", null, new Vector3(-7, 0, 7.8f));
+        BoxCollider floor = backroomFloor.AddComponent<BoxCollider>();
+        floor.center = new Vector3(0, -0.05f, 0);
+        floor.size = new Vector3(3, 0.1f, 3);
     }
 
     static GameObject Surface(string name, Vector3 position, Material material)

@@ -1,5 +1,6 @@
 // The store scene "Victoria", built in C# as the Unity scene holds it: the Level with its cameras and
 // positions, the hero, the customers' stations, and what the later parts add (stations, placements, dressing).
+// The same store with no shift (Level.IsGameplayScene off) is the story location "VictoriaStory".
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
@@ -19,7 +20,7 @@ public class StoreScene
 
 public static class StoreSceneBuilder
 {
-    public static void Build()
+    public static void Build(bool gameplayScene)
     {
         var store = new StoreScene();
 
@@ -29,7 +30,8 @@ public static class StoreSceneBuilder
         var particleCamera = new GameObject("UIParticleCamera", typeof(Camera));
         Level level = store.Level = camera.AddComponent<Level>();
         level.LevelName = "Victoria";
-        level.LevelTutorial = "first_level";
+        level.IsGameplayScene = gameplayScene;
+        level.LevelTutorial = gameplayScene ? "first_level" : "";   // the store's tutorial speaks of the shift
         level.MainCamera = camera.GetComponent<Camera>();
         level.UiParticleCamera = particleCamera.GetComponent<Camera>();
         level.MainCameraPosition = Point("MainCameraPosition", null, new Vector3(0, 8, -9), new Vector3(40, 0, 0));

@@ -1,4 +1,5 @@
-// Cutscenes (LevelAnimation timelines), scripted task animations (TaskAnimation from JSON) and the store's dressing.
+// Cutscenes (LevelAnimation timelines), scripted task animations (TaskAnimation from JSON), the store's dressing and the
+// story scene's free walk.
 using System;
 using System.IO;
 using System.Linq;
@@ -66,25 +67,30 @@ public class CutsceneTests
     public void StoryAnimationInAStoryScenePlaysAndHandsBackToTheMap()
     {
         TestGame.EnterStore();
-        // The store as a story scene: its Level marked as no gameplay scene (set after Awake, before Level.Start).
-        EngineHost.RegisterScene("VictoriaStory", StoreSceneBuilder.Build);
-        SceneManager.sceneLoaded += AsStoryScene;
-        try
-        {
-            Game.Current.LoadAnimationScene("VictoriaStory", StoryDatabase.GetDatabase().Storylines[0].Messages.First(m => m.StoryAnimation != null).StoryAnimation, false);
-            TestGame.WaitUntil(() => Balloon() == "Look, the new collection just came in!", 10);
-            TapToContinue();
-            TestGame.WaitUntil(() => Balloon() == "It's beautiful! The customers will love it.", 5);
-            TapToContinue();
-            TestGame.WaitForScene("MapScene");
-        }
-        finally { SceneManager.sceneLoaded -= AsStoryScene; }
+        StoryMessage visit = StoryDatabase.GetDatabase().Storylines[0].Messages.First(m => m.StoryAnimation != null);
+        Game.Current.LoadAnimationScene(visit.SceneToGo, visit.StoryAnimation, false);
+        TestGame.WaitUntil(() => Balloon() == "Look, the new collection just came in!", 10);
+        Assert.Equal("VictoriaStory", SceneManager.GetActiveScene().name);
+        TapToContinue();
+        TestGame.WaitUntil(() => Balloon() == "It's beautiful! The customers will love it.", 5);
+        TapToContinue();
+        TestGame.WaitForScene("MapScene");
         TestGame.AssertNoErrors();
     }
 
-    static void AsStoryScene(Scene scene, LoadSceneMode mode)
+    [Fact]
+    public void HeroWalksWhereTheFloorIsTappedInTheStorySceneAndThroughTheBackRoomDoor()
     {
-        if (scene.name == "VictoriaStory") Level.Current.IsGameplayScene = false;
+        TestGame.Start("VictoriaStory");
+        TestGame.WaitUntil(() => Level.Current.GetGameState() == GameState.FreeWalk, 5);
+        Assert.Null(TestGame.Find("StartShiftButton"));
+        Transform floor = TestGame.Find("BackroomFloor").transform;
+        TestGame.Tap("BackroomFloor");
+        TestGame.WaitUntil(() => Vector3.Distance(Hero.Current.transform.position, floor.position) < 0.1f, 15);
+        Assert.Equal("BackroomCamera", CinemachineBrain.SoloCamera.Name);
+        Assert.Equal(TestGame.Find("BackroomCamera").transform.position, Camera.main.transform.position);
+        CinemachineBrain.SoloCamera = null;
+        TestGame.AssertNoErrors();
     }
 
     [Fact]

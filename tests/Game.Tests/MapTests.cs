@@ -130,7 +130,7 @@ public class MapTests
         Assert.Equal(2, progress.StoryIndex);
         Assert.Equal("message", Sent("notification_scheduled").Parameters["type"]);
         Assert.Same(StoryDatabase.GetDatabase().Storylines[0].Messages[2].StoryAnimation, Game.Current.AnimationToPlayInLevel);
-        WaitForScene("Victoria", 5);
+        WaitForScene("VictoriaStory", 5);
     }
 
     [Fact]

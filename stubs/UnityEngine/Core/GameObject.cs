@@ -96,22 +96,22 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        // Depth first, this object included; only objects active in the hierarchy are searched.
-        public T GetComponentInChildren<T>()
+        // Depth first, this object included; only objects active in the hierarchy are searched, unless includeInactive.
+        public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             var found = new List<Component>();
-            if (activeInHierarchy) Collect(typeof(T), found, true);
+            if (includeInactive || activeInHierarchy) Collect(typeof(T), found, true, includeInactive);
             return found.Count > 0 ? (T)(object)found[0] : default(T);
         }
 
         public T[] GetComponentsInChildren<T>()
         {
             var found = new List<Component>();
-            if (activeInHierarchy) Collect(typeof(T), found, false);
+            if (activeInHierarchy) Collect(typeof(T), found, false, false);
             return found.ConvertAll(c => (T)(object)c).ToArray();
         }
 
-        void Collect(Type type, List<Component> found, bool firstOnly)
+        void Collect(Type type, List<Component> found, bool firstOnly, bool includeInactive)
         {
             foreach (Component c in m_Components)
             {
@@ -121,8 +121,8 @@ namespace UnityEngine
             }
             foreach (Transform child in m_Transform.m_Children)
             {
-                if (!child.m_GameObject.m_ActiveSelf) continue;
-                child.m_GameObject.Collect(type, found, firstOnly);
+                if (!includeInactive && !child.m_GameObject.m_ActiveSelf) continue;
+                child.m_GameObject.Collect(type, found, firstOnly, includeInactive);
                 if (firstOnly && found.Count > 0) return;
             }
         }
