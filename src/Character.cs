@@ -181,9 +181,9 @@ public class Character : WorkObject
         }
 
         int index = Face.sharedMesh.GetBlendShapeIndex(name);
-        // Asking again for the expression already being faded to changes nothing and returns
-        // false.
-        if (index == m_NewBlendIndex)
+        // A name the face lacks, or the expression already being faded to, changes nothing and
+        // returns false.
+        if (index == -1 || index == m_NewBlendIndex)
         {
             return false;
         }

@@ -57,6 +57,11 @@ public class DirectionTask : Task
 
 	public override bool OnUpdate()
 	{   
+        if (!m_Target)
+        {
+            return true;
+        }
+
         Quaternion target = GetTargetAngle();
         m_Target.transform.rotation = Quaternion.Lerp(m_Target.transform.rotation, target, m_Speed);
 

@@ -35,7 +35,7 @@ public class FaceExpressionTask : Task
 
 	public override bool OnStart()
 	{
-		m_Character = m_Target.GetComponent<Character>();
+		m_Character = m_Target ? m_Target.GetComponent<Character>() : null;
 
 		if(m_Character && m_Character.Face != null)
 		{
@@ -65,8 +65,8 @@ public class FaceExpressionTask : Task
         m_Timer = Mathf.Min(m_Timer, m_Duration);
 
         // The timer is clamped to the duration, so the eased input stays within 0 to 1. A duration
-        // of zero would make the input NaN.
-        float blendTime = m_EaseCurve.Evaluate((1f / m_Duration) * m_Timer);
+        // of zero blends fully at once.
+        float blendTime = m_EaseCurve.Evaluate(m_Duration > 0f ? (1f / m_Duration) * m_Timer : 1f);
 
 		if(m_ResetOtherShapes)
 		{

@@ -9,6 +9,7 @@ public class PlayAnimationTask : Task
     private GameObject m_TargetObject;
     private AnimationClip m_AnimationClip;
     private bool m_Loop;
+    private bool m_Entered;
 
     private Animator m_Animator;
     private AnimatorOverrideController m_OverrideController;
@@ -25,7 +26,7 @@ public class PlayAnimationTask : Task
 
     public override bool OnStart()
     {
-        if (!m_TargetObject) return true;
+        if (!m_TargetObject || !m_AnimationClip) return true;
 
         m_Animator = m_TargetObject.GetComponent<Animator>();
 
@@ -60,8 +61,10 @@ public class PlayAnimationTask : Task
 
     public override bool OnUpdate()
     {
-        // The task ends as soon as layer 0 is in any state not named "Animation".
-        return m_Animator.GetCurrentAnimatorStateInfo(0).IsName("Animation") == false;
+        // The task ends once layer 0 has entered the state named "Animation" and left it again.
+        bool playing = m_Animator.GetCurrentAnimatorStateInfo(0).IsName("Animation");
+        m_Entered |= playing;
+        return m_Entered && playing == false;
     }
 
     public override void OnFinish()

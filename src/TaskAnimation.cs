@@ -69,8 +69,7 @@ public class TaskAnimation
 
             SceneManager.LoadScene(sceneName, LoadSceneMode.Additive);
 
-            // The handler stays subscribed after the load; the null check on m_AfterSceneLoadNode
-            // makes later loads do nothing.
+            // The handler unsubscribes itself once the named scene has loaded.
             SceneManager.sceneLoaded += SceneManager_sceneLoaded;
 
             return true;
@@ -85,6 +84,7 @@ public class TaskAnimation
         {
             CreateTasksFromJson(m_AfterSceneLoadNode);
             m_AfterSceneLoadNode = null;
+            SceneManager.sceneLoaded -= SceneManager_sceneLoaded;
 
             if (m_StartAfterLoad)
             {

@@ -148,6 +148,47 @@ public class CutsceneTests
         }
     }
 
+    [Fact]
+    public void LoadedTasksFinishWithoutTheirTargetOrClipAndWaitForTheirClipToPlay()
+    {
+        TestGame.EnterStore();
+        EngineHost.RegisterScene("AnimationStage", BuildStage);
+        SceneManager.LoadScene("AnimationStage", LoadSceneMode.Additive);
+        TestGame.Wait(0);
+        // A face without the expression keeps its own; tasks whose target or clip is not found finish at once.
+        Assert.False(GameObject.Find("Presenter").GetComponent<Character>().ChangeFaceExpression("Frown"));
+        Task[] lost = { Loaded("DirectionTask", "{'target':'Nobody','useAngles':false,'direction':4,'speed':0.5}"),
+            Loaded("FaceExpressionTask", "{'target':'Nobody','expression':'Smile','amount':100,'speed':0.5,'ease':{'keys':[]}}"),
+            Loaded("PlayAnimationTask", "{'target':'Presenter','clip':'Nobody'}") };
+        foreach (Task task in lost) { task.Start(); task.Update(Time.frameCount); }
+        Assert.All(lost, task => Assert.True(task.IsFinished()));
+        // A clip's task waits for the animator to enter the clip's state (a frame later) and leave it.
+        Task wave = Loaded("PlayAnimationTask", "{'target':'Presenter','clip':'Wave'}");
+        wave.Start();
+        wave.Update(Time.frameCount);
+        Assert.False(wave.IsFinished());
+        float start = Time.realtimeSinceStartup;
+        TestGame.WaitUntil(() => { wave.Update(Time.frameCount); return wave.IsFinished(); }, 2);
+        Assert.True(Time.realtimeSinceStartup - start >= 0.5f);
+        TestGame.AssertNoErrors();
+    }
+
+    static Task Loaded(string taskClass, string json)
+    {
+        var task = (Task)Activator.CreateInstance(typeof(Task).Assembly.GetType(taskClass));
+        task.LoadFromJSON(JSON.Parse(json.Replace('\'', '"')).AsObject);
+        return task;
+    }
+
+    [Fact]
+    public void CameraFacingStraightUpTakesItsHeadingFromBelow()
+    {
+        // A camera turned straight up from facing forward: a target ahead is below it, at heading 0.
+        Vector2 rotation = Cinemachine.Utility.UnityQuaternionExtensions.GetCameraRotationToTarget(Quaternion.Euler(-90, 0, 0), Vector3.forward, Vector3.up);
+        Assert.Equal(0f, rotation.y, 3);
+        Assert.Equal(90f, rotation.x, 3);
+    }
+
     static JSONObject SaveLoaded(string taskClass, JSONObject data)
     {
         var task = (Task)Activator.CreateInstance(typeof(Task).Assembly.GetType(taskClass));
