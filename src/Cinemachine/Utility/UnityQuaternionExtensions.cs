@@ -81,7 +81,7 @@ namespace Cinemachine.Utility
                 if (currentHeading.AlmostZero()) 
                 {
                     // Couldn't get a good reference heading, so take 180 degrees roll as zero heading.
-                    if (Vector3.Dot(currentHeading, localUp) > 0)  // hmm, it wants to dive
+                    if (Vector3.Dot(Vector3.forward, localUp) > 0)  // hmm, it wants to dive
                         currentHeading = Vector3.down.ProjectOntoPlane(localUp);
                     else
                         currentHeading = Vector3.up.ProjectOntoPlane(localUp);
