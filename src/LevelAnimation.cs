@@ -102,7 +102,7 @@ public class LevelAnimation : MonoBehaviour {
             {
                 m_SwipeCam.enabled = true;
             }
-            if (HideHero)
+            if (HideHero && Hero.Current)
             {
                 Hero.Current.gameObject.SetActive(true);
             }

@@ -42,7 +42,7 @@ public class MessagePlayable : PlayableBehaviour
     bool m_3DBalloon = false;
     
     /// <summary>
-    /// The input handler is subscribed once per graph start and is never unsubscribed here.
+    /// The input handler is subscribed once per graph start and unsubscribed at graph stop.
     /// </summary>
     public override void OnGraphStart(Playable playable)
     {
@@ -54,6 +54,10 @@ public class MessagePlayable : PlayableBehaviour
 
     public override void OnGraphStop(Playable playable)
     {
+        if(WaitForClick)
+        {
+            Level.Current.OnUserInput -= OnUserInput;
+        }
         if (m_Balloon)
         {
             GameObject.DestroyImmediate(m_Balloon.gameObject);
