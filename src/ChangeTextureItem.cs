@@ -15,7 +15,7 @@ public class ChangeTextureItem : MonoBehaviour
         {
             var renderer = productObject.GetComponent<Renderer>();
             // Copying first keeps the shared material untouched.
-            renderer.material = new Material(renderer.material);
+            renderer.material = new Material(renderer.sharedMaterial);
             renderer.material.mainTexture = Texture;
         }
     }

@@ -30,6 +30,9 @@ namespace UnityEngine
                 m_OwnsMaterial = true;
             }
         }
+
+        /// <summary>The material as it is, with no copy made.</summary>
+        public Material sharedMaterial { get { return m_Material; } }
     }
 
     public class SpriteRenderer : Renderer
