@@ -83,7 +83,7 @@ public class EditPlacementCard : MonoBehaviour
                 m_Unpacking = true;
                 m_Pending = false;
                 
-                DeliveryUI.SetActive(false);
+                HideDeliveryOverlay();
                 UnpackButton.gameObject.SetActive(true);
                 UnpackButton.transform.DOPunchScale(new Vector3(0.2f,0.2f,0.2f),0.5f,10);
                 GameUI.Current.SetDeliveryTruckStates();

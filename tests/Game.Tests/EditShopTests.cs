@@ -115,6 +115,12 @@ public class EditShopTests : System.IDisposable
         OpenPlacement("FloorPlacement");
         OpenPlacement("Shoe Placement");
         Assert.NotNull(TestGame.Find(Card + "(Clone)/Delivery/SpeedUp"));
+        // The delivery time runs out while the speed-up panel is open: the panel closes with the delivery.
+        TestGame.Tap(Card + "(Clone)/Delivery/SpeedUp");
+        order.DeliveryTime = Game.Current.GetUnixTime();
+        TestGame.Wait(0.5f);
+        Assert.NotNull(TestGame.Find(Card + "(Clone)/Unpack"));
+        Assert.Null(TestGame.Find(Card + "(Clone)/SpeedUpPanel"));
     }
 
     [Fact]
