@@ -95,9 +95,9 @@ public class Cheats : MonoBehaviour
         {
             foreach (PendingOrder order in Player.Current.GetPendingOrders())
             {
-                // Delivery time is set 1000 units past the current Unix time, and the scheduled
-                // notification is cancelled so it does not fire for a changed order.
-                order.DeliveryTime = Game.Current.GetUnixTime() + 1000;
+                // Delivery time is set to the current Unix time, and the scheduled notification is
+                // cancelled so it does not fire for a changed order.
+                order.DeliveryTime = Game.Current.GetUnixTime();
                 NotificationManager.CancelNotification(order.NotificationID);
             }
         }

@@ -202,7 +202,7 @@ public class MapTests
         press(0); press(1); press(2);
         Assert.Equal((10800, 1070, 150), (Coins, Diamonds, Player.Current.GetPlayerExperience()));
         press(3);
-        Assert.True(Data.PendingOrders[0].DeliveryTime < Game.Current.GetUnixTime() + 2000);
+        Assert.True(Data.PendingOrders[0].DeliveryTime <= Game.Current.GetUnixTime());
         press(4);
         Assert.All(Data.ActiveQuests, q => Assert.True(q.IsCompleted()));
         press(5);
