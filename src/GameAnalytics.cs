@@ -28,10 +28,10 @@ public class GameAnalytics
         }
 
         Dictionary<string, string> afParams = new Dictionary<string, string>();
-        // AppsFlyer takes string values, so each parameter is converted; a null value throws here.
+        // AppsFlyer takes string values, so each parameter is converted; a null value becomes empty.
         foreach (KeyValuePair<string, object> pair in parameters)
         {
-            afParams.Add(pair.Key, pair.Value.ToString());
+            afParams.Add(pair.Key, System.Convert.ToString(pair.Value));
         }
 
         AppsFlyer.trackRichEvent(eventName, afParams);

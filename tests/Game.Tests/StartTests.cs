@@ -113,6 +113,13 @@ public class StartTests
     }
 
     [Fact]
+    public void AnEventWithANullValueStillReachesAppsFlyer()
+    {
+        GameAnalytics.TrackCustomEvent("product_use", new System.Collections.Generic.Dictionary<string, object> { { "product", null } });
+        Assert.Equal("", AppsFlyer.Events.Last().Values["product"]);
+    }
+
+    [Fact]
     public void RemoteSettingsChangeGameValuesAndAreReported()
     {
         TestGame.WithRemoteSettings("{\"QuestEasyCoinRewards\": 350, \"BaseMoodDropSpeed\": 1.5}", () =>
