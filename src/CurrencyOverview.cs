@@ -114,8 +114,8 @@ public class CurrencyOverview : MonoBehaviour
 
     public void CreateExperienceFloaters( Vector3 position, int amount )
     {
-        // Integer division here, so under 10 experience gives a count of 0 and no icons.
-        float count = Mathf.Min( 20, Mathf.CeilToInt( amount / 10 ) );
+        // One icon per 10 experience, at most 20.
+        float count = Mathf.Min( 20, Mathf.CeilToInt( amount / 10f ) );
         int amountper = Mathf.CeilToInt( amount / count );
 
         for( int i = 0; i < count; i++ )
