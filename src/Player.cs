@@ -247,7 +247,7 @@ public class Player
         if(m_Data.PlayerLevel < GameValues.MaxPlayerLevel)
         {
             m_Data.Experience += amount;
-            while(m_Data.Experience >= GetExperienceRequiredForLevel(m_Data.PlayerLevel + 1))
+            while(m_Data.PlayerLevel < GameValues.MaxPlayerLevel && m_Data.Experience >= GetExperienceRequiredForLevel(m_Data.PlayerLevel + 1))
             {
                 m_Data.PlayerLevel++;
                 m_Data.Experience -= GetExperienceRequiredForLevel(m_Data.PlayerLevel);
