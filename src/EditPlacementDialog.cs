@@ -257,8 +257,7 @@ public class EditPlacementDialog : MonoBehaviour
 			{
 				m_Cards[cardIndex].gameObject.SetActive(true);
 				m_Cards[cardIndex].SetItem(placement.PurchasableItems[cardIndex]);
-				// IsSelectedItem scans every pooled spot, including hidden ones, which still hold
-				// their last item.
+				// IsSelectedItem scans the shown spots only; hidden ones still hold their last item.
 				if (IsSelectedItem(placement.PurchasableItems[cardIndex]))
 				{
 					m_Cards[cardIndex].SetSelected(true);
@@ -286,9 +285,8 @@ public class EditPlacementDialog : MonoBehaviour
     {
         foreach (EditPlacementCard card in m_Cards)
         {
-            // Assumes every card has an item; hidden cards still hold the item from an earlier
-            // placement.
-            if (card.GetItem().name == "Victoria_Sneakers_Laces")
+            // Shown cards only; hidden cards still hold the item from an earlier placement.
+            if (card.gameObject.activeSelf && card.GetItem().name == "Victoria_Sneakers_Laces")
             {
                 // Scrolls so the tutorial target card is in view; the -300 offset assumes the
                 // card's position in the sorted list.
@@ -307,7 +305,7 @@ public class EditPlacementDialog : MonoBehaviour
 	{
 		foreach (EditPlacementSpot spot in m_SpotButtons)
 		{
-			if (spot.GetSelectedItem() == item)
+			if (spot.gameObject.activeSelf && spot.GetSelectedItem() == item)
 				return true;
 		}
 
@@ -498,10 +496,11 @@ public class EditPlacementDialog : MonoBehaviour
 
 	public void OnSpotClick(EditPlacementSpot spot)
 	{
-		// Taps outside select mode are ignored, since m_SelectingItem is only set there.
-		if (!m_InSelectMode)
+		// Taps outside select mode, or after a spot was already picked, are ignored.
+		if (!m_InSelectMode || m_SelectingItem == null)
 			return;
 		
 		SetSpotAnimation(spot, m_SelectingItem);
+		m_SelectingItem = null;
 	}
 }
