@@ -27,10 +27,10 @@ public class PackageDialog : Dialog
         //Check how many packages for this scene are pending
         m_PendingOrders = Player.Current.GetPendingDeliveriesForScenes(SceneManager.GetActiveScene().name);
 
-        // Destroy takes effect at frame end, so the rest of Start still runs.
         if (m_PendingOrders.Count == 0)
         {
             Destroy(gameObject);
+            return;
         }
         
         m_OriginalBoxImage = BoxImage.sprite;
