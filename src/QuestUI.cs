@@ -26,6 +26,7 @@ public class QuestUI : MonoBehaviour
     public QuestOverviewDialog Dialog;
     
     private Quest m_ConnectedQuest;
+    private Color m_ProgressTextColor;
 
 // Update is called once per frame
     public void Update()
@@ -48,10 +49,14 @@ public class QuestUI : MonoBehaviour
 
     public void SetQuest(Quest quest)
     {
+        // Kept from the first call, before a completed quest recolours the progress text.
+        if (m_ConnectedQuest == null)
+            m_ProgressTextColor = ProgressText.color;
         m_ConnectedQuest = quest;
         
         DescriptionText.text = quest.Description;
         ProgressText.text = quest.GetProgressString();
+        ProgressText.color = m_ProgressTextColor;
         // 550 is the full bar width, e.g. progress 0.5 gives 275.
         ProgressMask.sizeDelta = new Vector2(550f * quest.GetProgress(), ProgressMask.sizeDelta.y);
 
@@ -78,7 +83,7 @@ public class QuestUI : MonoBehaviour
         else if (quest.IsCompleted())
         {
             GetComponent<Image>().sprite = QuestCompleteBorder;
-            // Only set for completed quests and never reset, so a reused row can keep this colour.
+            // Completed quests only; the other states get the row's own colour back above.
             ProgressText.color = new Color(0.031f, 0.224f, 0.318f);
         }
         else
