@@ -156,6 +156,7 @@ public class Game : MonoBehaviour
                     m_SyncedMilliseconds = utcMilliseconds;
                 }
             }
+            www.Dispose();
 
             // Only on the first attempt, whether or not it succeeded, so the game start event is
             // sent exactly once.

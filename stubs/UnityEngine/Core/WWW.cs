@@ -16,6 +16,9 @@ namespace UnityEngine
         // The body once done; empty while waiting or when the request failed.
         public string text { get { return m_IsDone ? m_Text : ""; } }
 
+        // Nothing is held here once the request is done.
+        public void Dispose() { }
+
         // The proxy setting is read when the request is made.
         async Task Get(string url)
         {
