@@ -285,7 +285,8 @@ public class EditPlacementDialog : MonoBehaviour
     {
         foreach (EditPlacementCard card in m_Cards)
         {
-            // Shown cards only; hidden cards still hold the item from an earlier placement.
+            // Shown cards only, which always have an item; hidden cards still hold the item from an
+            // earlier placement.
             if (card.gameObject.activeSelf && card.GetItem().name == "Victoria_Sneakers_Laces")
             {
                 // Scrolls so the tutorial target card is in view; the -300 offset assumes the
