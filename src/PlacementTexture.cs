@@ -25,7 +25,7 @@ public class PlacementTexture : PlacementItem
             {
                 // Copies the material so changing the texture does not affect other renderers
                 // sharing it.
-                renderer.material = new Material(renderer.material);
+                renderer.material = new Material(renderer.sharedMaterial);
                 renderer.material.mainTexture = Texture;
                 renderer.material.mainTextureScale = Tiling;
             }
