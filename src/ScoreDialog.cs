@@ -104,9 +104,12 @@ public class ScoreDialog : MonoBehaviour
 
         m_StarsAchieved++;
         // Same bonus rule as Start: star n adds n * 5, so the displayed profit ends equal to
-        // m_TotalProfit.
-        m_DisplayProfit += m_StarsAchieved * 5;
-        ProfitText.text = m_DisplayProfit.ToString();
+        // m_TotalProfit. After an ad the reward count already starts from the whole bonus.
+        if (!m_WatchedAd)
+        {
+            m_DisplayProfit += m_StarsAchieved * 5;
+            ProfitText.text = m_DisplayProfit.ToString();
+        }
 
         // After the third star there is no next threshold, so the last speed is kept.
         if (m_StarsAchieved < 3)
@@ -132,11 +135,11 @@ public class ScoreDialog : MonoBehaviour
         }
 
         // The score count waits 1.5 s for the card to fly in; after an ad the timer is reset so
-        // the reward count waits too.
+        // the reward count waits too. An ad watched during the count lets the count finish first.
         if (m_Timer < 1.5f)
             return;
 
-        if (!m_WatchedAd)
+        if (!m_WatchedAd || m_DisplayScore < Level.LevelStats.Score)
         {
             if (m_DisplayScore < Level.LevelStats.Score)
             {
@@ -159,7 +162,7 @@ public class ScoreDialog : MonoBehaviour
 
                     // The highscore is checked against profit with star bonus, before any ad
                     // doubling.
-                    if(Player.Current.SetHighscore(m_TotalProfit))
+                    if(Player.Current.SetHighscore(m_WatchedAd ? m_TotalProfit / 2 : m_TotalProfit))
                     {
                         HighscoreBatch.gameObject.SetActive(true);
                         HighscoreBatch.transform.localScale = Vector3.zero;
