@@ -139,9 +139,11 @@ public class WorkObject : MonoBehaviour, IPointerClickHandler
     }
 
     // This will be called every frame while the Work is active. Return true, when we're DONE. (WorkHasFinished)
+    // Without an override the work lasts WorkDuration: the task's timer ends it, or 0 ends it at once.
     public virtual bool OnWorkUpdate(WorkTask task)
     {
-        return false;
+        task.WorkDuration = WorkDuration;
+        return WorkDuration <= 0;
     }
 
     public virtual void OnWorkFinish(WorkTask task)
