@@ -60,12 +60,13 @@ public class QueueStation : Station
 
     public QueueLine GetShortestLine()
     {
-        // Starts from the first line even if it is full. A tie keeps the earlier line.
+        // Starts from the first line even if it is full; any line with room replaces a full one.
+        // A tie keeps the earlier line.
         QueueLine line = QueueLines[0];
 
         foreach(QueueLine queue in QueueLines)
         {
-            if(!queue.IsFull() && queue.OccupantCount() < line.OccupantCount())
+            if(!queue.IsFull() && (line.IsFull() || queue.OccupantCount() < line.OccupantCount()))
             {
                 line = queue;
             }
