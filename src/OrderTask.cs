@@ -48,9 +48,9 @@ public class OrderTask : Task
 
     public override void OnFinish()
     {
-        // Delivery within 10 seconds of the start gives the quick bonus, and a cancel reaches this
-        // check as well.
-        if (m_DeliverTime < 10)
+        // Delivery within 10 seconds of the start gives the quick bonus; a cancel reaches this
+        // check with the order still open and gets none.
+        if (m_DeliverTime < 10 && !m_Customer.HasOrder())
         {
             Level.LevelStats.AddScoreWithFloater("Quick!",Level.LevelStats.QuickScore,2,m_Customer.GetOverheadPosition());
             Player.Current.QuestTrigger(QuestTrigger.QuickBonus,1);
