@@ -77,6 +77,32 @@ public class ShiftTests : System.IDisposable
     }
 
     [Fact]
+    public void ACustomerLeavingWithinTenSecondsGetsNoQuickBonus()
+    {
+        StartStore();
+        TestGame.Tap("StartShiftButton");
+        OrderingCustomer().ChangeMood(-Customer.MaxMood);
+        TestGame.Wait(1);
+        Assert.Equal(0, Level.LevelStats.Score);
+    }
+
+    [Fact]
+    public void ACustomerJoinsALongerLineWhenTheFirstIsFull()
+    {
+        StartStore();
+        var counter = Object.FindObjectOfType<OrderQueueStation>();
+        QueueLine left = counter.QueueLines[0], right = counter.QueueLines[1];
+        // The right line has a fourth place; with three waiting in each line only it has room.
+        right.QueuePositions = right.QueuePositions.Append(new QueuePosition(right.transform)).ToArray();
+        Customer NewCustomer() { return new GameObject("Waiting", typeof(UnityEngine.AI.NavMeshAgent)).AddComponent<Customer>(); }
+        foreach (QueuePosition place in left.QueuePositions.Concat(right.QueuePositions.Take(3)))
+            place.Customer = NewCustomer();
+        Customer newcomer = NewCustomer();
+        counter.OnCustomerEnter(newcomer);
+        Assert.True(right.HasOccupant(newcomer));
+    }
+
+    [Fact]
     public void TheShiftEndsAndFinishLevelPaysAndLevelsUp()
     {
         Level level = StartStore();
@@ -96,6 +122,22 @@ public class ShiftTests : System.IDisposable
         Assert.Equal(1, Player.Current.GetPlayerData().LevelsFinished);
         Assert.Equal(2, Player.Current.GetPlayerLevel());
         TestGame.WaitUntil(() => Level.Current != level && Level.Current != null, 10);
+    }
+
+    [Fact]
+    public void AnAdWatchedWhileTheScoreCountsUpLetsTheCountFinish()
+    {
+        StartStore();
+        Level.LevelStats.CustomersToSpawn = 1;
+        TestGame.Tap("StartShiftButton");
+        Serve(OrderingCustomer());
+        TestGame.WaitUntil(() => TestGame.Find("PayBalloon(Clone)") != null);
+        TestGame.Tap("CashRegister");
+        TestGame.WaitUntil(() => TestGame.Find("ScoreDialog(Clone)") != null, 20);
+        TestGame.Tap("ScoreDialog(Clone)/ScoreCard/DoubleRewardButton");
+        TestGame.Wait(5);
+        int stars = Level.LevelStats.GetStarsAchieved();
+        Assert.Equal(Level.LevelStats.Profit + stars * (stars + 1) / 2 * 5, Player.Current.GetPlayerData().HighScore);
     }
 
     [Fact]

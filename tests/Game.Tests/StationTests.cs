@@ -205,6 +205,20 @@ public class StationTests : IDisposable
     }
 
     [Fact]
+    public void APlainWorkObjectKeepsTheHeroForItsDuration()
+    {
+        StartShift();
+        var shelf = new GameObject("Shelf", typeof(BoxCollider)).AddComponent<WorkObject>();
+        shelf.WorkDuration = 2;
+        shelf.WorkTutorialTag = "";
+        TestGame.Tap("Shelf");
+        TestGame.WaitUntil(() => Hero.Current.GetActiveTaskOfType<WorkTask>() != null);
+        TestGame.Wait(1);
+        Assert.NotNull(Hero.Current.GetActiveTaskOfType<WorkTask>());
+        TestGame.WaitUntil(() => Hero.Current.GetActiveTasks().Count == 0, 2);
+    }
+
+    [Fact]
     public void TheHeroPetsTheCatInAShiftAndItWandersOn()
     {
         StartShift();
