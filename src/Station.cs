@@ -110,7 +110,7 @@ public class Station : WorkObject
         List<Product> orderItems = new List<Product>();
 
         // Get a random value from 1 to the size of the order.
-        int amountToOrder = Random.Range(1, orderSize);
+        int amountToOrder = Random.Range(1, orderSize + 1);
 
         // Loop for each item we want to order.
         for(int i = 0; i < amountToOrder; i++)
