@@ -169,7 +169,7 @@ public class WorkObject : MonoBehaviour, IPointerClickHandler
         // A zero work position means unset, so no icon is drawn.
         if (WorkPosition != new Vector3(0, 0, 0))
         {
-            Gizmos.DrawIcon(transform.TransformPoint(WorkPosition), "WorkPosIcon");
+            Gizmos.DrawIcon(LocalWorkPosition ? transform.TransformPoint(WorkPosition) : WorkPosition, "WorkPosIcon");
         }
     }
 }
