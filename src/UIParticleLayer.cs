@@ -15,6 +15,12 @@ public class UIParticleLayer : MonoBehaviour {
         ParticleLayer.texture = ParticleLayerTexture;
     }
 
+    private void OnDestroy()
+    {
+        // The render texture is not freed with the layer.
+        Destroy(ParticleLayerTexture);
+    }
+
     /// <summary>
     /// screenPosition is in screen pixels and becomes a world point through the UI particle camera.
     /// </summary>
