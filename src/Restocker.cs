@@ -9,6 +9,7 @@ public class Restocker : WorkObject
 	public int RestockGroup;
 
 	private StockIndicator m_StockIndicator;
+	private Sequence m_ShowSequence;
 
 	public virtual bool IsRestockerFor(ComponentButton component)
 	{
@@ -68,7 +69,10 @@ public class Restocker : WorkObject
 		// indicator hides.
 		m_StockIndicator.FollowTarget = false;
 		m_StockIndicator.Container.DOAnchorPosY(100, 0.5f);
-		DOTween.Sequence().Append(m_StockIndicator.Container.DOScale(1f, 0.1f)).AppendInterval(0.3f).Append(m_StockIndicator.Container.DOScale(0f, 0.1f)).AppendCallback(() =>
+		// A new display stops the last one, which would otherwise shrink and hide this one.
+		if(m_ShowSequence != null)
+			m_ShowSequence.Kill();
+		m_ShowSequence = DOTween.Sequence().Append(m_StockIndicator.Container.DOScale(1f, 0.1f)).AppendInterval(0.3f).Append(m_StockIndicator.Container.DOScale(0f, 0.1f)).AppendCallback(() =>
 		{
 			m_StockIndicator.FollowTarget = true;
 			m_StockIndicator.gameObject.SetActive(false);

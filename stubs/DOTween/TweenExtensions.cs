@@ -14,5 +14,11 @@ namespace DG.Tweening
         {
             if (t.active) t.Rewind();
         }
+
+        // Stops the tween (a sequence with the tweens in it) where it is; none of it runs again.
+        public static void Kill(this Tween t)
+        {
+            DOTween.Kill(t);
+        }
     }
 }
