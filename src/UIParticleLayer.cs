@@ -17,7 +17,7 @@ public class UIParticleLayer : MonoBehaviour {
 
     private void OnDestroy()
     {
-        // The render texture is not freed with the layer.
+        // The render texture is not freed with the layer on its own.
         Destroy(ParticleLayerTexture);
     }
 
