@@ -134,10 +134,7 @@ public class CutsceneTests
     [Fact]
     public void EachTaskKindSavesWhatItLoads()
     {
-        TestGame.EnterStore();
-        EngineHost.RegisterScene("AnimationStage", BuildStage);
-        SceneManager.LoadScene("AnimationStage", LoadSceneMode.Additive);
-        TestGame.Wait(0);
+        EnterStoreWithStage();
         foreach (JSONNode node in JSONNode.LoadFromFile(DataFile("StageAnimation.json"))["tasks"].Children)
         {
             JSONObject data = node["taskData"].IsObject ? node["taskData"].AsObject : new JSONObject();
@@ -151,10 +148,7 @@ public class CutsceneTests
     [Fact]
     public void LoadedTasksFinishWithoutTheirTargetOrClipAndWaitForTheirClipToPlay()
     {
-        TestGame.EnterStore();
-        EngineHost.RegisterScene("AnimationStage", BuildStage);
-        SceneManager.LoadScene("AnimationStage", LoadSceneMode.Additive);
-        TestGame.Wait(0);
+        EnterStoreWithStage();
         // A face without the expression keeps its own; tasks whose target or clip is not found finish at once.
         Assert.False(GameObject.Find("Presenter").GetComponent<Character>().ChangeFaceExpression("Frown"));
         Task[] lost = { Loaded("DirectionTask", "{'target':'Nobody','useAngles':false,'direction':4,'speed':0.5}"),
@@ -173,10 +167,20 @@ public class CutsceneTests
         TestGame.AssertNoErrors();
     }
 
-    static Task Loaded(string taskClass, string json)
+    static void EnterStoreWithStage()
+    {
+        TestGame.EnterStore();
+        EngineHost.RegisterScene("AnimationStage", BuildStage);
+        SceneManager.LoadScene("AnimationStage", LoadSceneMode.Additive);
+        TestGame.Wait(0);
+    }
+
+    static Task Loaded(string taskClass, string json) { return Loaded(taskClass, JSON.Parse(json.Replace('\'', '"')).AsObject); }
+
+    static Task Loaded(string taskClass, JSONObject data)
     {
         var task = (Task)Activator.CreateInstance(typeof(Task).Assembly.GetType(taskClass));
-        task.LoadFromJSON(JSON.Parse(json.Replace('\'', '"')).AsObject);
+        task.LoadFromJSON(data);
         return task;
     }
 
@@ -191,10 +195,8 @@ public class CutsceneTests
 
     static JSONObject SaveLoaded(string taskClass, JSONObject data)
     {
-        var task = (Task)Activator.CreateInstance(typeof(Task).Assembly.GetType(taskClass));
-        task.LoadFromJSON(data);
         var saved = new JSONObject();
-        task.SaveToJSON(saved);
+        Loaded(taskClass, data).SaveToJSON(saved);
         return saved;
     }
 
